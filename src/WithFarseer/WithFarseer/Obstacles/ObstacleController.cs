@@ -1,0 +1,9 @@
+namespace WithFarseer.Controllers
+{
+    class ObstacleController
+    {
+        public ObstacleController()
+        {
+        }
+    }
+}
