@@ -164,7 +164,7 @@ namespace WithFarseer
 
             font = Content.Load<SpriteFont>("font\\blackfontday");
 
-            destinationFile = Content.RootDirectory + "\\highscore.txt";
+            destinationFile = Path.Combine(Content.RootDirectory, "highscore.txt");
         }
 
         protected override void UnloadContent()
