@@ -106,21 +106,19 @@ namespace FarseerPhysics.Dynamics
             return a.CollidesWith != Category.None && b.CollidesWith != Category.None && !a.Ignores(b) && !b.Ignores(a);
         }
 
-        // How deep the two boxes reach into each other along each axis; negative where they are apart.
+        // How far a has to move along each axis, the shorter way, to clear b; negative where they are apart.
         private static Vector2 Overlap(Fixture a, Fixture b)
         {
-            Vector2 aMin = a.Body.Position + a.Min, aMax = a.Body.Position + a.Max;
-            Vector2 bMin = b.Body.Position + b.Min, bMax = b.Body.Position + b.Max;
-            return Vector2.Min(aMax, bMax) - Vector2.Max(aMin, bMin);
+            return Vector2.Min(a.Body.Position + a.Max - b.Body.Position - b.Min, b.Body.Position + b.Max - a.Body.Position - a.Min);
         }
 
         // Pushes the pair apart along the axis of least penetration: a dynamic body out of a static one, two dynamic ones half each.
         private static void Separate(Fixture a, Fixture b, Vector2 overlap)
         {
-            Vector2 centerA = a.Body.Position + (a.Min + a.Max) / 2, centerB = b.Body.Position + (b.Min + b.Max) / 2;
+            Vector2 towardsNegative = a.Body.Position + a.Max - b.Body.Position - b.Min;
             Vector2 push = overlap.X < overlap.Y
-                ? new Vector2(centerA.X < centerB.X ? -overlap.X : overlap.X, 0)
-                : new Vector2(0, centerA.Y < centerB.Y ? -overlap.Y : overlap.Y);
+                ? new Vector2(towardsNegative.X == overlap.X ? -overlap.X : overlap.X, 0)
+                : new Vector2(0, towardsNegative.Y == overlap.Y ? -overlap.Y : overlap.Y);
             if (a.Body.IsStatic)
             {
                 b.Body.Position -= push;

@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using WithFarseer.Characters;
+using WithFarseer.Obstacles;
+using Xunit;
+
+namespace WithFarseer.Tests
+{
+    [Collection("game")]
+    public class JobTests
+    {
+        private readonly GameDriver game;
+
+        public JobTests(GameDriver game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void StartScreenOpensAt1280x720()
+        {
+            game.BackToStart();
+            Assert.Equal(new Point(1280, 720), new Point(game.Engine.GraphicsDevice.PresentationParameters.BackBufferWidth, game.Engine.GraphicsDevice.PresentationParameters.BackBufferHeight));
+            Assert.True(game.Engine.IsMouseVisible);
+        }
+
+        [Fact]
+        public void NewGameWalksAnnieInToLevelOneTutorialAndPlay()
+        {
+            game.BackToStart();
+            game.Click(700, 580);
+            game.Frames(105);
+            Assert.Equal("Tutorial", game.State);
+            Assert.Equal(1, game.Level.levelNumber);
+            Assert.Equal(2, game.Level.player.gender);
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.Equal("Tutorial", game.State);
+                game.ClickNext();
+            }
+            Assert.Equal("Playing", game.State);
+        }
+
+        [Fact]
+        public void LevelSelectorHasATilePerLevelFileAndCloseGoesBack()
+        {
+            game.BackToStart();
+            game.Click(90, 300);
+            Assert.Equal("LevelSelector", game.State);
+            Assert.Equal(Directory.GetFiles("Levels", "level_*.xml").Length, game.Engine.LevelMenu.LevelSelection.Count);
+            game.BackToStart();
+            Level level = game.StartLevel(2, false);
+            Assert.Equal(2, level.levelNumber);
+            Assert.Equal(2, level.player.gender);
+        }
+
+        [Fact]
+        public void IntroWalksThePlayerIntoTheMallAndPlayBegins()
+        {
+            Level level = game.StartLevel(1);
+            game.Frames(800);
+            Assert.Empty(level.intro);
+            Assert.True(level.player.Position.Y < level.entrance.Position.Y, "the player walked in past the entrance");
+            Vector2 start = level.player.Position;
+            game.Hold(20, Keys.Up);
+            Assert.True(level.player.Position.Y < start.Y - 30);
+        }
+
+        [Fact]
+        public void WalkingIntoAStoreDoorBuysItsItem()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            Store store = level.stores[0];
+            level.player.Position = new Vector2(store.Entrance.Center.X, store.Entrance.Bottom + 60);
+            game.Hold(30, Keys.Up);
+            Assert.Contains(store.storeItem, ShoppingList.itemsObtained);
+            game.Frames(150);
+            Assert.Equal(Character.State.Walking, level.player.CurrentState);
+            Assert.True(level.player.Position.Y > store.Position.Y + 360, "the player walked back out of the store");
+        }
+
+        [Fact]
+        public void AWallStopsThePlayer()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            Wall left = level.walls.Where(w => w.WallType == "wall_s").OrderBy(w => w.Position.X).First(w => w.Position.Y > 900);
+            level.player.Position = new Vector2(left.Position.X + 200, left.Position.Y);
+            game.Hold(120, Keys.Left);
+            Assert.InRange(level.player.Position.X, left.Position.X + 90 + 23, left.Position.X + 90 + 26);
+        }
+
+        [Fact]
+        public void RunningUsesEnergyAndTheCoffeeStandRestoresIt()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            int energy = level.player.Energy;
+            game.Hold(30, Keys.Left, Keys.Space);
+            Assert.True(level.player.Energy < energy - 20);
+            Obstacle coffee = level.obstacles.First(o => o.ObstacleType == "store_coffee");
+            level.player.Position = coffee.Position + new Vector2(90, 420);
+            game.Hold(30, Keys.Up);
+            Assert.Equal(level.player.FULL_ENERGY, level.player.Energy);
+        }
+
+        [Fact]
+        public void ShovingFellsAShopperAndRaisesTheWantedBar()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            Crowd person = level.crowd[0];
+            level.player.Position = person.Position + new Vector2(60, 0);
+            game.Hold(5, Keys.Left);
+            game.Hold(3, Keys.X);
+            Assert.True(person.isFallen());
+            Assert.True(level.player.threat_level > 0);
+        }
+
+        [Fact]
+        public void TheMapKioskZoomsOutAndATriggerShowsItsText()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            int triggers = level.triggers.Count;
+            game.Frames(2);
+            Assert.Equal(triggers - 1, level.triggers.Count);
+            Obstacle kiosk = level.mapKiosks[0];
+            level.player.Position = kiosk.Position + new Vector2(45, 250);
+            game.Hold(20, Keys.Up);
+            Assert.True(level.player.AtKiosk);
+        }
+
+        [Fact]
+        public void StoresSellOutWithAnnouncementsAndANeededSellOutIsGameOver()
+        {
+            Level level = game.StartLevel(2);
+            game.SkipIntro();
+            Store store = level.stores[1];
+            store.stock = 4;
+            game.Frames(60 * 5 + 10);
+            Assert.Equal(3, store.stock);
+            Assert.Contains(store.storeItem, level.lowStockLast);
+            game.Frames(60 * 15);
+            Assert.Equal(0, store.stock);
+            Assert.Equal("GameOver", game.State);
+            Assert.True(game.Engine.stock_loss);
+        }
+
+        [Fact]
+        public void AThiefStealsAnItemAndRunsOutOfTheMall()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            ShoppingList.itemsObtained.Add(level.stores[0].storeItem);
+            Thief thief = level.thieves[0];
+            thief.Position = level.player.Position + new Vector2(80, 0);
+            game.Frames(30);
+            Assert.Empty(ShoppingList.itemsObtained);
+            Assert.Equal(Thief.State.Leaving, thief.currentState);
+            game.Frames(600);
+            Assert.DoesNotContain(thief, level.thieves);
+        }
+
+        [Fact]
+        public void ACopArrestsTheWantedPlayer()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            Cop cop = level.cops[0];
+            level.player.Position = cop.Position + new Vector2(250, 0);
+            level.player.threatToFull();
+            game.Frames(240);
+            Assert.Equal(level.player, cop.target1);
+            Assert.Equal("GameOver", game.State);
+            Assert.True(game.Engine.cop_loss);
+        }
+
+        [Fact]
+        public void WalkingOutWithEveryItemWinsAndSavesTheHighScore()
+        {
+            Level level = game.StartLevel(2);
+            game.SkipIntro();
+            ShoppingList.itemsObtained.AddRange(ShoppingList.itemsToGet);
+            level.player.Position = level.entrance.Position + new Vector2(180, -140);
+            game.Hold(20, Keys.Down);
+            game.Frames(80);
+            Assert.Equal("Winner", game.State);
+            Assert.Equal(level.score.ToString(), File.ReadAllLines(GameEngine.destinationFile)[1]);
+        }
+
+        [Fact]
+        public void PauseOptionsAndQuitReturnToTheStartScreen()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            game.Hold(1, Keys.Escape);
+            Assert.Equal("PauseMenu", game.State);
+            game.Click(700, 250);
+            Assert.Equal("Options", game.State);
+            game.Click(300, 140);
+            Assert.Equal("PauseMenu", game.State);
+            game.Click(620, 430);
+            Assert.Equal("StartMenu", game.State);
+            game.Level.player.Position = level.player.Position;
+            game.StartLevel(1);
+            game.SkipIntro();
+            game.Frames(1);
+            Assert.DoesNotContain(level.player.objBody, game.Level.world.BodyList);
+        }
+
+        [Fact]
+        public void OptionsTurnTheSoundOffAndOnCreditsAndExit()
+        {
+            game.BackToStart();
+            game.Frames(2);
+            AudioManager sound = game.Get<AudioManager>("soundGuy");
+            SoundEffectInstance menu = game.Get<SoundEffectInstance>("menu", sound);
+            Assert.Equal(SoundState.Playing, menu.State);
+            Assert.Same(menu, game.Get<SoundEffectInstance>("music", sound));
+            game.Click(100, 600);
+            Assert.Equal("Options", game.State);
+            game.Click(950, 320);
+            Assert.False(sound.soundon);
+            Assert.Equal(SoundState.Stopped, menu.State);
+            game.Click(300, 140);
+            game.Frames(2);
+            Assert.Equal(SoundState.Stopped, menu.State);
+            game.Click(100, 600);
+            game.Click(760, 320);
+            Assert.True(sound.soundon);
+            Assert.Equal(SoundState.Playing, menu.State);
+            game.Click(300, 140);
+            game.Click(100, 690);
+            Assert.Equal("Credits", game.State);
+            game.Click(300, 140);
+            Assert.Equal("StartMenu", game.State);
+            game.Click(1100, 600);
+            Assert.True(game.Get<bool>("_shouldExit"));
+            game.Set("_shouldExit", false);
+            game.Set("_suppressDraw", false);
+        }
+    }
+}
