@@ -116,9 +116,9 @@ namespace WithFarseer.Tests
             Level level = game.StartLevel(1);
             game.SkipIntro();
             Crowd person = level.crowd[0];
-            level.player.Position = person.Position + new Vector2(60, 0);
-            game.Hold(5, Keys.Left);
-            game.Hold(3, Keys.X);
+            level.player.Position = person.Position + new Vector2(50, 0);
+            game.Hold(10, Keys.Left);
+            game.Hold(3, Keys.Left, Keys.X);
             Assert.True(person.isFallen());
             Assert.True(level.player.threat_level > 0);
         }
