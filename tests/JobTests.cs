@@ -169,6 +169,24 @@ namespace WithFarseer.Tests
         }
 
         [Fact]
+        public void ACopCatchesAThiefWhoStoleAndLeadsItOut()
+        {
+            Level level = game.StartLevel(1);
+            game.SkipIntro();
+            ShoppingList.itemsObtained.Add(level.stores[0].storeItem);
+            Thief thief = level.thieves[0];
+            Cop cop = level.cops[0];
+            level.player.Position = new Vector2(450, 650);
+            thief.Position = new Vector2(650, 550);
+            cop.Position = thief.Position + new Vector2(160, 0);
+            game.Frames(600);
+            Assert.True(thief.caught);
+            Assert.DoesNotContain(thief, level.thieves);
+            Assert.Equal(Cop.State.Escorting, cop.currentState);
+            Assert.True(Vector2.Distance(cop.Position, level.entrance.Position) < 400);
+        }
+
+        [Fact]
         public void ACopArrestsTheWantedPlayer()
         {
             Level level = game.StartLevel(1);

@@ -199,7 +199,7 @@ namespace WithFarseer.Controllers
                                 thief.speaking1 = false;
                                 currenttime += gameTime.ElapsedGameTime.Milliseconds;
                                 // Run like the wind.
-                                if (thief.escort == null && (Math.Abs((int)(thief.Position.X / 90) - thief.goalCell.X) > 2 || Math.Abs((int)(thief.Position.Y / 90) - thief.goalCell.Y) > 2))
+                                if ((thief.escort == null || thief.caught) && (Math.Abs((int)(thief.Position.X / 90) - thief.goalCell.X) > 2 || Math.Abs((int)(thief.Position.Y / 90) - thief.goalCell.Y) > 2))
                                 {
                                     if (currenttime > 3000)
                                     {
@@ -224,7 +224,7 @@ namespace WithFarseer.Controllers
                                         thief.Update(gameTime, thief.Velocity);
                                     }
                                 }
-                                else if (thief.escort != null)
+                                else if (thief.escort != null && !thief.caught)
                                 {
                                     thief.Velocity = Vector2.Zero;
                                     thief.Update(gameTime, thief.Velocity);
