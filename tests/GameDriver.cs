@@ -115,14 +115,14 @@ namespace WithFarseer.Tests
             }
         }
 
-        // Clicks NEXT on the tutorial slide, where TutorialMenu.Update looks for it.
+        // Clicks the middle of NEXT on the tutorial slide where it is drawn: through the camera clamped to the level's
+        // bounds, as Level.Draw draws.
         public void ClickNext()
         {
             Frames(1);
-            Vector2 next = TutorialMenu.NextButtonLocation;
-            Vector2 size = GameCanvas.font.MeasureString("NEXT") * 2;
-            Vector2 camera = Canvas.cameraPosition;
-            Click(next.X - camera.X + 10, next.Y - camera.Y + TutorialMenu.PromptSlides[0].Height / 2 + size.Y * 9 / 8);
+            Vector2 next = TutorialMenu.NextButtonLocation + GameCanvas.font.MeasureString("NEXT");
+            Vector2 camera = Vector2.Clamp(Canvas.cameraPosition, Level.minimumVector, Level.maximumVector - new Vector2(1280, 720));
+            Click(next.X - camera.X, next.Y - camera.Y);
         }
 
         // From the start screen: the level selector, a head (Alan or Annie), the level's tile, its tutorial slides.

@@ -76,13 +76,39 @@ namespace WithFarseer.Tests
         {
             Level level = game.StartLevel(1);
             game.SkipIntro();
+            ShoppingList.itemsObtained.AddRange(new[] { level.stores[1].storeItem, level.stores[2].storeItem });
             Store store = level.stores[0];
             level.player.Position = new Vector2(store.Entrance.Center.X, store.Entrance.Bottom + 60);
             game.Hold(30, Keys.Up);
             Assert.Contains(store.storeItem, ShoppingList.itemsObtained);
+            Assert.Equal("Tutorial", game.State);
+            game.ClickNext();
+            Assert.Equal("Playing", game.State);
             game.Frames(150);
             Assert.Equal(Character.State.Walking, level.player.CurrentState);
             Assert.True(level.player.Position.Y > store.Position.Y + 360, "the player walked back out of the store");
+        }
+
+        [Fact]
+        public void TheRaisedListShowsItsLastRowTicked()
+        {
+            Level level = game.StartLevel(3);
+            game.SkipIntro();
+            string last = ShoppingList.itemsToGet.Last();
+            Store store = level.stores.First(s => s.storeItem == last);
+            level.player.Position = new Vector2(store.Entrance.Center.X, store.Entrance.Bottom + 60);
+            game.Hold(30, Keys.Up);
+            game.Frames(300);
+            game.Hold(10, Keys.Z);
+            // Where DrawList draws the last row's box, on the screen.
+            Texture2D list = game.Get<Texture2D>("shoppingListTexture", level.shoppingList);
+            Texture2D box = game.Get<Texture2D>("emptyCheckBox", level.shoppingList);
+            Vector2 row = game.Get<Vector2>("listPosition", level.shoppingList) - game.Get<Vector2>("tempCameraPos", level.shoppingList)
+                - new Vector2(list.Width * 0.4f, list.Height * 0.31f) + new Vector2(0, list.Height * 0.09f * (ShoppingList.itemsToGet.Count - 1));
+            Assert.InRange(row.Y + box.Height, box.Height, 720);
+            Color[] pixels = new Color[box.Width * box.Height];
+            game.Engine.GraphicsDevice.GetBackBufferData(new Rectangle((int)row.X, (int)row.Y, box.Width, box.Height), pixels, 0, pixels.Length);
+            Assert.Contains(new Color(0x28, 0xbe, 0x3c), pixels);
         }
 
         [Fact]
