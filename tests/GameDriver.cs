@@ -121,7 +121,7 @@ namespace WithFarseer.Tests
         {
             Frames(1);
             Vector2 next = TutorialMenu.NextButtonLocation + GameCanvas.font.MeasureString("NEXT");
-            Vector2 camera = Vector2.Clamp(Canvas.cameraPosition, Level.minimumVector, Level.maximumVector - new Vector2(1280, 720));
+            Vector2 camera = Vector2.Clamp(Canvas.cameraPosition, Level.minimumVector, Level.maximumVector - new Vector2(Canvas.Width, Canvas.Height));
             Click(next.X - camera.X, next.Y - camera.Y);
         }
 

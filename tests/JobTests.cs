@@ -105,7 +105,7 @@ namespace WithFarseer.Tests
             Texture2D box = game.Get<Texture2D>("emptyCheckBox", level.shoppingList);
             Vector2 row = game.Get<Vector2>("listPosition", level.shoppingList) - game.Get<Vector2>("tempCameraPos", level.shoppingList)
                 - new Vector2(list.Width * 0.4f, list.Height * 0.31f) + new Vector2(0, list.Height * 0.09f * (ShoppingList.itemsToGet.Count - 1));
-            Assert.InRange(row.Y + box.Height, box.Height, 720);
+            Assert.InRange(row.Y + box.Height, box.Height, game.Canvas.Height);
             Color[] pixels = new Color[box.Width * box.Height];
             game.Engine.GraphicsDevice.GetBackBufferData(new Rectangle((int)row.X, (int)row.Y, box.Width, box.Height), pixels, 0, pixels.Length);
             Assert.Contains(new Color(0x28, 0xbe, 0x3c), pixels);
