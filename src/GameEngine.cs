@@ -30,6 +30,7 @@ namespace WithFarseer
         private XnaForm.MouseState mouseState;
         private XnaForm.MouseState PreviousMouseState;
         private Point mousePosition;
+        private Texture2D hoverTexture; // The start menu's hover highlight, made once
 
         private Rectangle resume = new Rectangle(600, 320, 250, 50); //Position of the cursor rectangle while in the pause menu
         private Rectangle optionsPause = new Rectangle(600, 225, 250, 50); //Position of the cursor rectangle while in the pause menu
@@ -330,7 +331,7 @@ namespace WithFarseer
                     }
                 case GameState.Options: //Back goes to PauseMenu if "previousState" is as so, else to StartMenu
                     {
-                        if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
                             soundOn.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -344,33 +345,34 @@ namespace WithFarseer
                                 soundGuy.PlayMenu();
                             }
                         }
-                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
                             soundOff.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             soundGuy.soundon = false;
                             soundGuy.CutMusic();
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed &&
+                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
                             fullOn.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             canvas.IsFullscreen = true;
                             canvas.toggleFull();
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed &&
+                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
                             fullOff.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             canvas.IsFullscreen = false;
                             canvas.toggleFull();
                         }
-                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
                             back.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             currentGameState = previousState;
                         }
+                        PreviousMouseState = mouseState;
                         break;
                     }
                 case GameState.Credits: //Back goes to the start menu
@@ -486,6 +488,7 @@ namespace WithFarseer
                                                 if (store.stock <= 0 && !ShoppingList.itemsObtained.Contains(store.storeItem))
                                                 {
                                                     begin = 0;
+                                                    drop = 0;
                                                     stock_loss = true;
                                                     currentGameState = GameState.GameOver;
                                                 }
@@ -570,7 +573,7 @@ namespace WithFarseer
 
                             int toOpen = level.levelNumber;
                             String levelInfo = "Levels\\level_" + toOpen + ".xml";
-                            Stream streamX = TitleContainer.OpenStream(levelInfo);
+                            TitleContainer.OpenStream(levelInfo).Dispose();
 
                             start.init = true;
                             foreach (Body b in world.BodyList)
@@ -665,7 +668,7 @@ namespace WithFarseer
 
                                     int toOpen = level.levelNumber + 1;
                                     String levelInfo = "Levels\\level_" + toOpen + ".xml";
-                                    Stream streamX = TitleContainer.OpenStream(levelInfo);
+                                    TitleContainer.OpenStream(levelInfo).Dispose();
 
                                     start.init = true;
                                     foreach (Body b in world.BodyList)
@@ -814,7 +817,7 @@ namespace WithFarseer
                             alanRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.alanRect);
@@ -825,7 +828,7 @@ namespace WithFarseer
                                 levelSelectorRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.levelSelectorRect);
@@ -835,7 +838,7 @@ namespace WithFarseer
                                 optionsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.optionsRect);
@@ -845,7 +848,7 @@ namespace WithFarseer
                                 creditsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.creditsRect);
@@ -855,7 +858,7 @@ namespace WithFarseer
                                 annieRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.annieRect);
@@ -865,7 +868,7 @@ namespace WithFarseer
                                 exitRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
+                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.exitRect);
@@ -1489,6 +1492,7 @@ namespace WithFarseer
                         if (player.escort != null)
                         {
                             cop_loss = true;
+                            drop = 0;
                             currentGameState = GameState.GameOver;
                         }
                     }
@@ -1525,7 +1529,7 @@ namespace WithFarseer
                             cop.target.currentState = Thief.State.Leaving;
                             cop.currentState = Cop.State.Escorting;
 
-                            level.thiefController.currenttime = 0;
+                            cop.target.currenttime = 0;
                             cop.walkdelay = 0.2f;
                         }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -27,6 +28,14 @@ namespace WithFarseer.Tests
             game.BackToStart();
             Assert.Equal(new Point(1280, 720), new Point(game.Engine.GraphicsDevice.PresentationParameters.BackBufferWidth, game.Engine.GraphicsDevice.PresentationParameters.BackBufferHeight));
             Assert.True(game.Engine.IsMouseVisible);
+            // Resting on a choice highlights it (Alan walks on the spot) with one texture, however long the pointer stays.
+            List<WeakReference> resources = game.Get<List<WeakReference>>("_resources", game.Engine.GraphicsDevice);
+            Mouse.SetPosition(557, 587);
+            game.Frames(5);
+            int count = resources.Count;
+            game.Frames(60);
+            Assert.NotEqual(0, game.Get<int>("frameNumAlan", game.Get<object>("start")));
+            Assert.InRange(resources.Count, 0, count);
         }
 
         [Fact]
@@ -210,6 +219,118 @@ namespace WithFarseer.Tests
             Assert.DoesNotContain(thief, level.thieves);
             Assert.Equal(Cop.State.Escorting, cop.currentState);
             Assert.True(Vector2.Distance(cop.Position, level.entrance.Position) < 400);
+        }
+
+        [Fact]
+        public void EveryThiefMovesEachFrameAndEachKeepsItsOwnPathAndClock()
+        {
+            Level level = game.StartLevel(2);
+            game.SkipIntro();
+            ShoppingList.itemsObtained.Clear();
+            Player player = level.player;
+            Thief first = level.thieves[0], second = level.thieves[1];
+            Vector2 occupied = level.stores[0].Position + new Vector2(90, 90);
+            second.Position = FreeCell(level, occupied, 0);
+            // The first stands on an occupied cell, then chases the player hiding on one: the second still patrols.
+            first.Position = occupied;
+            second.Velocity = Vector2.Zero;
+            level.thiefController.Update(Frame, player);
+            Assert.NotEqual(Vector2.Zero, second.Velocity);
+            player.Position = occupied;
+            first.currentState = Thief.State.Chasing;
+            first.Position = occupied + new Vector2(200, 0);
+            second.Velocity = Vector2.Zero;
+            level.thiefController.Update(Frame, player);
+            Assert.NotEqual(Vector2.Zero, second.Velocity);
+            // Two thieves run out with their loot: each from the start of its new path, each saying its line for 3 s.
+            first.Position = second.Position = FreeCell(level, level.entrance.Position, 600);
+            first.PathPointer = 5;
+            level.thiefController.Kill(first, player, true);
+            level.thiefController.Kill(second, player, true);
+            Assert.Equal(0, first.PathPointer);
+            for (int i = 0; i < 120; i++)
+            {
+                level.thiefController.Update(Frame, player);
+            }
+            Assert.True(first.speaking && second.speaking);
+            for (int i = 0; i < 80; i++)
+            {
+                level.thiefController.Update(Frame, player);
+            }
+            Assert.False(first.speaking || second.speaking);
+        }
+
+        [Fact]
+        public void EveryCopMovesEachFrameAndACopTakesOneChasingThiefAtATime()
+        {
+            Level level = game.StartLevel(2);
+            game.SkipIntro();
+            Player player = level.player;
+            Cop first = level.cops[0], second = level.cops[1];
+            Vector2 occupied = level.stores[0].Position + new Vector2(90, 90);
+            second.Position = FreeCell(level, occupied, 0);
+            // The first stands on an occupied cell, then chases the wanted player hiding on one: the second still patrols.
+            first.Position = occupied;
+            second.Velocity = Vector2.Zero;
+            level.copController.Update(Frame, level.thieves);
+            Assert.NotEqual(Vector2.Zero, second.Velocity);
+            player.Position = occupied;
+            first.currentState = Cop.State.Chasing;
+            first.target1 = player;
+            first.Position = occupied + new Vector2(200, 0);
+            second.Velocity = Vector2.Zero;
+            level.copController.Update(Frame, level.thieves);
+            Assert.NotEqual(Vector2.Zero, second.Velocity);
+            // Chasing a thief while the player hides nearby, the cop follows the thief.
+            first.target1 = null;
+            first.target = level.thieves[0];
+            first.target.Position = first.Position + new Vector2(200, 0);
+            level.copController.Update(Frame, level.thieves);
+            Assert.NotEqual(Vector2.Zero, first.Velocity);
+            // Two thieves chase within its sight: the cop escorts the one it goes after, and leaves the other to the other cops.
+            first.target = null;
+            first.currentState = Cop.State.Patrolling;
+            first.Position = FreeCell(level, second.Position, 1000);
+            level.thieves[0].Position = first.Position + new Vector2(150, 0);
+            level.thieves[1].Position = first.Position - new Vector2(100, 0);
+            foreach (Thief thief in level.thieves)
+            {
+                thief.currentState = Thief.State.Chasing;
+            }
+            level.copController.Update(Frame, level.thieves);
+            Assert.Same(first.target, Assert.Single(level.thieves, t => t.escort == first));
+        }
+
+        [Fact]
+        public void ACrowdMemberWatchesANearCopWhereverTheOtherCopsAre()
+        {
+            Level level = game.StartLevel(2);
+            game.SkipIntro();
+            Crowd person = level.crowd[0];
+            level.cops[0].Position = person.Position + new Vector2(150, 0);
+            level.cops[1].Position = person.Position + new Vector2(1000, 0);
+            level.cops.ForEach(cop => cop.currentState = Cop.State.Chasing);
+            level.crowdController.Update(Frame, new List<Crowd> { person });
+            Assert.Equal(Character.State.Watching, person.CurrentState);
+        }
+
+        private static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+
+        // The first cell of the level's grid, farther than the distance from a place, that is free where the controllers
+        // test a character: at its position and 30 pixels below.
+        private static Vector2 FreeCell(Level level, Vector2 awayFrom, float distance)
+        {
+            for (int x = (int)level.minimumVector.X / 90 * 90 + 45; x < level.maximumVector.X; x += 90)
+            {
+                for (int y = (int)level.minimumVector.Y / 90 * 90 + 15; y < level.maximumVector.Y; y += 90)
+                {
+                    if (!level.pathfinder.getOccupied(x, y) && !level.pathfinder.getOccupied(x, y + 30) && Vector2.Distance(new Vector2(x, y), awayFrom) > distance)
+                    {
+                        return new Vector2(x, y);
+                    }
+                }
+            }
+            throw new InvalidOperationException("no free cell");
         }
 
         [Fact]

@@ -18,13 +18,10 @@ namespace WithFarseer.Controllers
         public const float THIEF_SPEED_X = 3.5f;
         public const float THIEF_SPEED_Y = 3f;
         private const double SIGHTRANGE = 500;
-        private int patrolcount = 0;
-        private float patroldir = 1;
         private List<Thief> thieves;
         public PathfindingController pathfinder;
         private List<Cop> cops;
         Point closest;
-        public float currenttime;
         Random r;
         Entrance entrance;
         ShoppingList list;
@@ -38,7 +35,6 @@ namespace WithFarseer.Controllers
             thieves = lev.thieves;
             cops = lev.cops;
             list = lev.shoppingList;
-            currenttime = 0;
             entrance = lev.entrance;
             pathfinder = lev.pathfinder;
         }
@@ -50,8 +46,7 @@ namespace WithFarseer.Controllers
                 list.Steal();
                 thief.speaking = true;
             }
-            else
-                thief.PathPointer = 0;
+            thief.PathPointer = 0;
             
             int n = (int)(entrance.Position.X + Entrance.EntranceTexture.Bounds.Width / 2) / 90;
             int m = (int)(entrance.Position.Y - 60) / 90;
@@ -59,7 +54,7 @@ namespace WithFarseer.Controllers
             thief.Path = pathfinder.FindPath(new Point((int)(thief.Position.X / 90), (int)(thief.Position.Y / 90)), new Point(n, m));
             thief.goalCell = new Vector2(n, m);
             thief.currentState = Thief.State.Leaving;
-            currenttime = 0;
+            thief.currenttime = 0;
             thief.walkdelay = 0.1f;
         }
         public Vector2 findClosestOpenGrid(Thief thief)
@@ -134,12 +129,12 @@ namespace WithFarseer.Controllers
                     {
                         thief.Velocity = Vector2.Zero;
                         thief.Update(gameTime, thief.Velocity);
-                        break;
+                        continue;
                     }
                     if (pathfinder.getOccupied((int)thief.Position.X, (int)(thief.Position.Y + 30)) && thief.currentState != Thief.State.Battling && thief.currentState != Thief.State.Chasing)
                     {
                         MoveToClosestOpenGrid(gameTime, thief);
-                        break;
+                        continue;
                     }
                     float distX = (Math.Abs(player.Position.X - thief.Position.X));
                     float distY = (Math.Abs(player.Position.Y - thief.Position.Y));
@@ -150,7 +145,7 @@ namespace WithFarseer.Controllers
                         int dirY = Math.Abs((int)thief.Position.Y - (int)player.Position.Y) < 10 ? 0 : (int)thief.Position.Y - (int)player.Position.Y < 0 ? 1 : -1;
                         thief.Velocity = new Vector2(dirX * THIEF_SPEED_X, dirY * THIEF_SPEED_Y);
                         thief.Update(gameTime, thief.Velocity);
-                        break;
+                        continue;
                     }
 
 
@@ -170,12 +165,12 @@ namespace WithFarseer.Controllers
                                     thief.currentState = Thief.State.Battling;
                                 else
                                 {
-                                    if (patrolcount > 100)
+                                    if (thief.patrolcount > 100)
                                     {
-                                        patroldir = -patroldir; patrolcount = 0;
+                                        thief.patroldir = -thief.patroldir; thief.patrolcount = 0;
                                     }
-                                    thief.Velocity = new Vector2(patroldir, 0);
-                                    patrolcount++;
+                                    thief.Velocity = new Vector2(thief.patroldir, 0);
+                                    thief.patrolcount++;
                                     thief.Update(gameTime, thief.Velocity);
                                 }
                                 break;
@@ -184,7 +179,7 @@ namespace WithFarseer.Controllers
                             {
                                 if (distance <= 250)
                                 {
-                                    currenttime = 0;
+                                    thief.currenttime = 0;
                                     int dirX = Math.Abs((int)thief.Position.X - (int)player.Position.X) < 20 ? 0 :  (int)thief.Position.X - (int)player.Position.X < 0 ? 1 : -1;
                                     int dirY = Math.Abs((int)thief.Position.Y - (int)player.Position.Y) < 10 ? 0 :  (int)thief.Position.Y - (int)player.Position.Y < 0 ? 1 : -1;
                                     thief.Velocity = new Vector2(dirX * THIEF_SPEED_X, dirY * THIEF_SPEED_Y);
@@ -197,11 +192,11 @@ namespace WithFarseer.Controllers
                         case Thief.State.Leaving:
                             {
                                 thief.speaking1 = false;
-                                currenttime += gameTime.ElapsedGameTime.Milliseconds;
+                                thief.currenttime += gameTime.ElapsedGameTime.Milliseconds;
                                 // Run like the wind.
                                 if ((thief.escort == null || thief.caught) && (Math.Abs((int)(thief.Position.X / 90) - thief.goalCell.X) > 2 || Math.Abs((int)(thief.Position.Y / 90) - thief.goalCell.Y) > 2))
                                 {
-                                    if (currenttime > 3000)
+                                    if (thief.currenttime > 3000)
                                     {
                                         thief.speaking = false;
                                     }
@@ -253,7 +248,7 @@ namespace WithFarseer.Controllers
                             }
                         case Thief.State.Chasing:
                             {
-                                currenttime += gameTime.ElapsedGameTime.Milliseconds;
+                                thief.currenttime += gameTime.ElapsedGameTime.Milliseconds;
                                 thief.chaseTime += gameTime.ElapsedGameTime.Milliseconds;
                                 if (thief.chaseTime > 3000)
                                 {
@@ -267,9 +262,9 @@ namespace WithFarseer.Controllers
                                     if (distance < SIGHTRANGE)
                                     {
                                         
-                                        if (currenttime > 1000 || thief.PathPointer >= thief.Path.Count)
+                                        if (thief.currenttime > 1000 || thief.PathPointer >= thief.Path.Count)
                                         {
-                                            currenttime = 0;
+                                            thief.currenttime = 0;
                                             thief.PathPointer = 0;
 
                                             thief.Path = pathfinder.FindPath(new Point((int)(thief.Position.X / 90), (int)(thief.Position.Y / 90)), new Point((int)(player.Position.X/90), (int)(player.Position.Y/90)));

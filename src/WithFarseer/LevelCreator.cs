@@ -95,7 +95,7 @@ namespace WithFarseer
             int x = (int)level.player.Position.X - Entrance.EntranceTexture.Width / 2;
             int y = (int)level.player.Position.Y;
 
-            if (x < 0)
+            if (x % 90 < 0)
             {
                 x -= 90 + x % 90;
             }
@@ -104,7 +104,7 @@ namespace WithFarseer
                 x -= x % 90;
             }
 
-            if (y < 0)
+            if (y % 90 < 0)
             {
                 y -= 90 + y % 90;
             }
@@ -243,7 +243,7 @@ namespace WithFarseer
             }
             catch (FileNotFoundException)
             {
-                return;
+                throw;
             }
         }
 

@@ -545,7 +545,7 @@ namespace WithFarseer
             float depth = 1.0f - Math.Min(Math.Max((Position.Y + 400) / 100000f, 0.00001f), 0.99999f);
 
             this.spriteBatch.Draw(this.coffeeTex, Position - new Vector2(15,80) - new Vector2(0, time * 200), null, Color.White, 0f,
-                             new Vector2(money_sign.Width / 2, money_sign.Height / 2), 1f,
+                             new Vector2(coffeeTex.Width / 2, coffeeTex.Height / 2), 1f,
                              SpriteEffects.None, 0.000001f);
         }
 
@@ -622,7 +622,7 @@ namespace WithFarseer
             Vector2 diff = end - start;
             float angle = (float)Math.Atan2(diff.Y, diff.X);
             spriteBatch.Draw(lineTexture,
-                new Rectangle((int)start.X, (int)start.Y, (int)diff.Length(), (int)(1 / zoom)),
+                new Rectangle((int)start.X, (int)start.Y, (int)diff.Length(), Math.Max(1, (int)(1 / zoom))),
                 null,
                 Color.Red, angle, new Vector2(0, 0), SpriteEffects.None, 0);
         }

@@ -233,6 +233,7 @@ namespace WithFarseer.Characters
         
         [XmlIgnore]
         public float walkdelay = 0.1f;
+        private float typeWalkdelay = 0.1f; // the walking delay of this character's type, set by the constructor
         private static Random rand;
         [XmlIgnore]
         public Store laststore;
@@ -265,7 +266,7 @@ namespace WithFarseer.Characters
                 }
                 else
                 {
-                    walkdelay = 0.1f;
+                    walkdelay = typeWalkdelay;
                 }
             }
         }
@@ -516,6 +517,7 @@ namespace WithFarseer.Characters
                 speed = 2.5f;
                 walkdelay = 0.05f;
             }
+            typeWalkdelay = walkdelay;
             rand = new Random();
 
             storeWith = new List<Character>();

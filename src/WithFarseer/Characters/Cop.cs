@@ -43,6 +43,13 @@ namespace WithFarseer.Characters
         public int chaseTime;
         [XmlIgnore]
         public bool movingtoclosest;
+        // Each cop's own path refresh timer and patrol walk.
+        [XmlIgnore]
+        public float currenttime;
+        [XmlIgnore]
+        public int patrolcount;
+        [XmlIgnore]
+        public float patroldir = 1;
 
         [XmlIgnore]
         public List<Vector2> Path;

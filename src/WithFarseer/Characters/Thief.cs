@@ -50,6 +50,13 @@ namespace WithFarseer.Characters
         public int chaseTime;
         [XmlIgnore]
         public int speechInt;
+        // Each thief's own timer (path refresh, speech) and patrol walk.
+        [XmlIgnore]
+        public float currenttime;
+        [XmlIgnore]
+        public int patrolcount;
+        [XmlIgnore]
+        public float patroldir = 1;
 
         //Serializable stuff...
         public Thief()

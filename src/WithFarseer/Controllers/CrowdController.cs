@@ -145,6 +145,7 @@ namespace WithFarseer.Controllers
                                 c.Velocity = new Vector2(deltaX1 * 2.0f, deltaY1 * 1.75f);
                                 c.Update(gametime, c.Velocity);
                             }
+                            break;
                         }
                         else
                         {

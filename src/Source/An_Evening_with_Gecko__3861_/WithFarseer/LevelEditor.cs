@@ -311,12 +311,14 @@ namespace WithFarseer
             GameObject o2 = ExistsObject(xPos + selectedObjectTypeWidth, yPos);
             GameObject o3 = ExistsObject(xPos, selectedObjectTypeHeight + yPos);
             GameObject o4 = ExistsObject(xPos + selectedObjectTypeWidth, yPos + selectedObjectTypeHeight);
+            // Obstacles stand on floors; a floor, store, wall or entrance takes a free place only.
+            if (form.selectedGameObjectType != "Obstacle" && (o != null || o2 != null || o3 != null || o4 != null)) return Vector2.One;
 
-            if (xPos < 0) { xPos -= 90 + (xPos % 90); }
+            if (xPos % 90 < 0) { xPos -= 90 + (xPos % 90); }
 
             else { xPos -= (xPos % 90); }
 
-            if (yPos < 0) { yPos -= 90 + (yPos % 90); }
+            if (yPos % 90 < 0) { yPos -= 90 + (yPos % 90); }
 
             else { yPos -= (yPos % 90); }
 
@@ -514,11 +516,11 @@ namespace WithFarseer
 				if (device != null && device.IsConnected)
 				{
 					IAsyncResult wait = device.BeginOpenContainer("BlackFridayLevel", null, null);
-					result.AsyncWaitHandle.WaitOne();
+					wait.AsyncWaitHandle.WaitOne();
 
 					StorageContainer container = device.EndOpenContainer(wait);
 
-					result.AsyncWaitHandle.Close();
+					wait.AsyncWaitHandle.Close();
 
 					string filename = "newlevel.xml";
 					if (container.FileExists(filename))

@@ -74,7 +74,7 @@ namespace WithFarseer
                         BlankTilePosition3 = pos;
                         pos.X += size.X + (Size.X / 144);
                     }
-                    Stream fs = TitleContainer.OpenStream(filename);
+                    TitleContainer.OpenStream(filename).Dispose();
                     LevelSelection.Add(new Selection(levelNum, pos,size));
                     levelNum++;
                     pos.X += size.X + (Size.X / 144);

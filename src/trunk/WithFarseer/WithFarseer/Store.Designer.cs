@@ -53,6 +53,7 @@ namespace WithFarseer
             this.StockCount.Name = "StockCount";
             this.StockCount.Size = new System.Drawing.Size(120, 20);
             this.StockCount.TabIndex = 2;
+            this.StockCount.Maximum = int.MaxValue;
             this.StockCount.Value = store.stock; 
             // 
             // ColorSelector
@@ -77,7 +78,7 @@ namespace WithFarseer
             {
                 this.ColorSelector.SelectedIndex = 1;  
             }
-            else if (store.ItemColor == "Yellow")
+            else if (store.ItemColor == "Teal")
             {
                 this.ColorSelector.SelectedIndex = 2; 
             }

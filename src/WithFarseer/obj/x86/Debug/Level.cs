@@ -439,10 +439,10 @@ namespace WithFarseer
 
                 if (store.stock == 3 && !ShoppingList.itemsObtained.Contains(store.storeItem))
                 {
-                    lowStockItems.Add(store.storeItem);
                     try
                     {
                         lowStockStores.Add(store.storeItem, store);
+                        lowStockItems.Add(store.storeItem);
                     }
                     catch (ArgumentException)
                     {
@@ -581,8 +581,8 @@ namespace WithFarseer
             if (OutOfStockItems.Any()&&OutOfStockItems.Count<3) OutOfStockChanged = !(new HashSet<string>(soldOutLast).SetEquals(OutOfStockItems)); //Any() means that there are any objects in the list, this reverses that
             if (lowStockItems.Any()&&lowStockItems.Count<3) LowStockChanged = !(new HashSet<string>(lowStockLast).SetEquals(lowStockItems)); //Any() means that there are any objects in the list, this reverses that
             if (OutOfStockChanged || LowStockChanged) announce = true; else announce = false;
-            soldOutLast = OutOfStockItems;
-            lowStockLast = lowStockItems;
+            soldOutLast = new List<string>(OutOfStockItems);
+            lowStockLast = new List<string>(lowStockItems);
             Vector2 timePos;
             if (zoom < 1)
             {

@@ -19,17 +19,13 @@ namespace WithFarseer.Controllers
         public List<Cop> cops;
         public List<Thief> thieves;
         public PathfindingController pathfinder;
-        private float currenttime;
         private Level level;
-        private int patrolcount = 0;
-        private float patroldir = 1;
         public CopController(World world, Level lev)
         {
             level = lev;
             obstacles = lev.olist;
             pathfinder = lev.pathfinder;
             cops = lev.cops;
-            currenttime = 0;
         }
 
         public Vector2 findClosestOpenGrid(Cop cop)
@@ -126,19 +122,19 @@ namespace WithFarseer.Controllers
                     {
                         cop.Velocity = Vector2.Zero;
                         cop.Update(gameTime, cop.Velocity);
-                        break;
+                        continue;
                     }
                     if (pathfinder.getOccupied((int)cop.Position.X, (int)cop.Position.Y) && cop.currentState != Cop.State.Battling
                         && cop.currentState != Cop.State.Chasing)
                     {
                         MoveToClosestOpenGrid(gameTime, cop);
-                        break;
+                        continue;
                     }
                     float gX = Math.Abs(cop.Position.X -20 - level.player.Position.X);
                     float gY = Math.Abs(cop.Position.Y + 30 - level.player.Position.Y);
                     double distance = Math.Sqrt((gX * gX) + (gY * gY));
                     if (pathfinder.getOccupied((int)level.player.Position.X, (int)level.player.Position.Y)
-                        && distance < SIGHTRANGE && cop.currentState == Cop.State.Chasing)
+                        && distance < SIGHTRANGE && cop.currentState == Cop.State.Chasing && cop.target1 != null)
                     {
 
                         int xGridfollow = Math.Abs((int)cop.target1.Position.X - (int)cop.Position.X) < 8 ? 0 :
@@ -147,7 +143,7 @@ namespace WithFarseer.Controllers
                                 ((int)cop.target1.Position.Y - (int)cop.Position.Y) < 0 ? -1 : 1;
                         cop.Velocity = new Vector2(xGridfollow * COP_SPEED_X, yGridfollow * COP_SPEED_Y);
                         cop.Update(gameTime, cop.Velocity);
-                        break;
+                        continue;
                         
                     }
                 if (thieves.Count != 0 && cop.target == null)
@@ -161,7 +157,7 @@ namespace WithFarseer.Controllers
                         {
                             cop.target = t;
                             t.escort = cop;
-                            
+                            break;
                         }
                     }
                 }
@@ -200,13 +196,13 @@ namespace WithFarseer.Controllers
                             }
                             else
                             {
-                                if (patrolcount > 100)
+                                if (cop.patrolcount > 100)
                                 {
-                                    patroldir = -patroldir;
-                                    patrolcount = 0;
+                                    cop.patroldir = -cop.patroldir;
+                                    cop.patrolcount = 0;
                                 }
-                                cop.Velocity = new Vector2(patroldir, 0);   
-                                patrolcount++;
+                                cop.Velocity = new Vector2(cop.patroldir, 0);   
+                                cop.patrolcount++;
                                 cop.Update(gameTime, cop.Velocity);
                             }
                             
@@ -227,13 +223,13 @@ namespace WithFarseer.Controllers
                             }
                             else
                             {
-                                if (patrolcount > 100)
+                                if (cop.patrolcount > 100)
                                 {
-                                    patroldir = -patroldir;
-                                    patrolcount = 0;
+                                    cop.patroldir = -cop.patroldir;
+                                    cop.patrolcount = 0;
                                 }
-                                cop.Velocity = new Vector2(patroldir, 0);
-                                patrolcount++;
+                                cop.Velocity = new Vector2(cop.patroldir, 0);
+                                cop.patrolcount++;
                                 cop.Update(gameTime, cop.Velocity);
                             }
 
@@ -241,13 +237,13 @@ namespace WithFarseer.Controllers
                         }
                         else
                         {
-                            if (patrolcount > 100)
+                            if (cop.patrolcount > 100)
                             {
-                                patroldir = -patroldir;
-                                patrolcount = 0;
+                                cop.patroldir = -cop.patroldir;
+                                cop.patrolcount = 0;
                             }
-                            cop.Velocity = new Vector2(patroldir, 0);
-                            patrolcount++;
+                            cop.Velocity = new Vector2(cop.patroldir, 0);
+                            cop.patrolcount++;
                             cop.Update(gameTime, cop.Velocity);
                         }
                         break;
@@ -302,6 +298,7 @@ namespace WithFarseer.Controllers
                             cop.target1 = null;
                             cop.speaking1 = false;
                             cop.currentState = Cop.State.Patrolling;
+                            break;
                         }
                         
                         float gx = Math.Abs(cop.Position.X - cop.target1.Position.X);
@@ -309,7 +306,7 @@ namespace WithFarseer.Controllers
                         double distanceg = Math.Sqrt((gx * gx)+(gy*gy));
                         if (distanceg <= 200 )
                         {
-                            currenttime = 0;
+                            cop.currenttime = 0;
                             int xGridfollow = Math.Abs((int)cop.target1.Position.X - (int)cop.Position.X) < 8 ? 0 :
                                       ((int)cop.target1.Position.X - (int)cop.Position.X) < 0 ? -1 : 1;
                             int yGridfollow = Math.Abs((int)cop.target1.Position.Y - (int)cop.Position.Y) < 8 ? 0 :
@@ -374,6 +371,7 @@ namespace WithFarseer.Controllers
                         else if (cop.target1 != null)
                         {
                             cop.chaseTime += gameTime.ElapsedGameTime.Milliseconds;
+                            cop.currenttime += gameTime.ElapsedGameTime.Milliseconds;
                             if (cop.chaseTime > 3000)
                             {
                                 cop.speaking1 = false;
@@ -384,10 +382,10 @@ namespace WithFarseer.Controllers
                             if (distancet < SIGHTRANGE)
                             {
                                 
-                                if (currenttime > INTERVAL || cop.PathPointer >= cop.Path.Count)
+                                if (cop.currenttime > INTERVAL || cop.PathPointer >= cop.Path.Count)
                                 {
                                     
-                                    currenttime = 0;
+                                    cop.currenttime = 0;
                                     cop.PathPointer = 0;
                                     cop.Path = pathfinder.FindPath(
                                     new Microsoft.Xna.Framework.Point((int)(cop.Position.X / 90), (int)((cop.Position.Y + 30) / 90)),
@@ -455,6 +453,7 @@ namespace WithFarseer.Controllers
                 }
                 catch (Exception e)
                 {
+                    Console.WriteLine(e);
                     cop.Velocity = Vector2.Zero;
                     cop.Update(gameTime, cop.Velocity);
                 }
