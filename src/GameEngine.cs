@@ -30,7 +30,7 @@ namespace WithFarseer
         private XnaForm.MouseState mouseState;
         private XnaForm.MouseState PreviousMouseState;
         private Point mousePosition;
-        private Texture2D hoverTexture; // The start menu's hover highlight, made once
+        private Texture2D hoverTexture; // The start menu's hover highlight, made once in LoadContent
 
         private Rectangle resume = new Rectangle(600, 320, 250, 50); //Position of the cursor rectangle while in the pause menu
         private Rectangle optionsPause = new Rectangle(600, 225, 250, 50); //Position of the cursor rectangle while in the pause menu
@@ -155,6 +155,7 @@ namespace WithFarseer
             Wall.LoadContent(Content);
             Obstacle.LoadContent(Content);
             StartMenu.LoadContent(Content);
+            hoverTexture = new Texture2D(GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
             Entrance.LoadContent(Content);
             Level.LoadContent(Content);
             TriggerLocation.LoadContent(Content);
@@ -817,7 +818,7 @@ namespace WithFarseer
                             alanRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.alanRect);
@@ -828,7 +829,7 @@ namespace WithFarseer
                                 levelSelectorRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.levelSelectorRect);
@@ -838,7 +839,7 @@ namespace WithFarseer
                                 optionsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.optionsRect);
@@ -848,7 +849,7 @@ namespace WithFarseer
                                 creditsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.creditsRect);
@@ -858,7 +859,7 @@ namespace WithFarseer
                                 annieRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.annieRect);
@@ -868,7 +869,7 @@ namespace WithFarseer
                                 exitRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture ?? (hoverTexture = new Texture2D(base.GraphicsDevice, 1, 1, false, SurfaceFormat.Color));
+                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
                                 temp.SetData<Microsoft.Xna.Framework.Color>(color);
                                 canvas.DrawRectangle(temp, this.exitRect);
