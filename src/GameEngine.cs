@@ -3,7 +3,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xna = Microsoft.Xna.Framework;
-using XnaForm = Microsoft.Xna.Framework.Input;
+using Input = Microsoft.Xna.Framework.Input;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Factories;
@@ -27,8 +27,8 @@ namespace WithFarseer
         private Level level;
         private StartMenu start;
 
-        private XnaForm.MouseState mouseState;
-        private XnaForm.MouseState PreviousMouseState;
+        private Input.MouseState mouseState;
+        private Input.MouseState PreviousMouseState;
         private Point mousePosition;
         private Texture2D hoverTexture; // The start menu's hover highlight, made once in LoadContent
 
@@ -138,7 +138,7 @@ namespace WithFarseer
             world.ContactManager.BeginContact += new BeginContactDelegate(ContactStarted);
             world.ContactManager.EndContact += new EndContactDelegate(ContactEnded);
 
-            PreviousMouseState = XnaForm.Mouse.GetState();
+            PreviousMouseState = Input.Mouse.GetState();
             base.Initialize();
         }
 
@@ -186,7 +186,7 @@ namespace WithFarseer
 
             input.ReadInput();
 
-            mouseState = XnaForm.Mouse.GetState();
+            mouseState = Input.Mouse.GetState();
             mousePosition = new Point(mouseState.X, mouseState.Y);
 
             switch (currentGameState)
@@ -277,7 +277,7 @@ namespace WithFarseer
                         }
                         else
                         {
-                            if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 alanRect.Contains(mousePosition))
                             {
                                
@@ -287,20 +287,20 @@ namespace WithFarseer
                                 start.Update(true, world, gameTime);
                                 LevelMenu = new LevelSelectorMenu(canvas);
                             }
-                            else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 optionsRect.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
                                 currentGameState = GameState.Options;
                                 previousState = GameState.StartMenu;
                             }
-                            else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 creditsRect.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
                                 currentGameState = GameState.Credits;
                             }
-                            else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 annieRect.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
@@ -309,13 +309,13 @@ namespace WithFarseer
                                 start.Update(false, world, gameTime);
                                 LevelMenu = new LevelSelectorMenu(canvas);
                             }
-                            else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 exitRect.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
                                 this.Exit();
                             }
-                            else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                            else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                                 levelSelectorRect.Contains(mousePosition))
                             {
                                 LevelMenu = new LevelSelectorMenu(canvas);
@@ -332,7 +332,7 @@ namespace WithFarseer
                     }
                 case GameState.Options: //Back goes to PauseMenu if "previousState" is as so, else to StartMenu
                     {
-                        if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                        if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                             soundOn.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -346,28 +346,28 @@ namespace WithFarseer
                                 soundGuy.PlayMenu();
                             }
                         }
-                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                        else if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                             soundOff.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             soundGuy.soundon = false;
                             soundGuy.CutMusic();
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                        else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                             fullOn.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             canvas.IsFullscreen = true;
                             canvas.toggleFull();
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                        else if (mouseState.LeftButton == Input.ButtonState.Pressed && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                             fullOff.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             canvas.IsFullscreen = false;
                             canvas.toggleFull();
                         }
-                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) && PreviousMouseState.LeftButton == XnaForm.ButtonState.Released &&
+                        else if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) && PreviousMouseState.LeftButton == Input.ButtonState.Released &&
                             back.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -378,7 +378,7 @@ namespace WithFarseer
                     }
                 case GameState.Credits: //Back goes to the start menu
                     {
-                        if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                             back.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -437,7 +437,7 @@ namespace WithFarseer
                             }
                             else
                             {
-                                if (XnaForm.Keyboard.GetState().IsKeyDown(XnaForm.Keys.Escape)) //Press Esc to pause game
+                                if (Input.Keyboard.GetState().IsKeyDown(Input.Keys.Escape)) //Press Esc to pause game
                                 {
                                     currentGameState = GameState.PauseMenu;
 
@@ -518,21 +518,21 @@ namespace WithFarseer
                     }
                 case GameState.PauseMenu:
                     {
-                        if (mouseState.LeftButton == XnaForm.ButtonState.Pressed &&
+                        if (mouseState.LeftButton == Input.ButtonState.Pressed &&
                             resume.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             currentGameState = GameState.Playing;
                             IsMouseVisible = false;
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed &&
+                        else if (mouseState.LeftButton == Input.ButtonState.Pressed &&
                             optionsPause.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
                             previousState = GameState.PauseMenu;
                             currentGameState = GameState.Options;
                         }
-                        else if (mouseState.LeftButton == XnaForm.ButtonState.Pressed &&
+                        else if (mouseState.LeftButton == Input.ButtonState.Pressed &&
                             optionsQuit.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -567,7 +567,7 @@ namespace WithFarseer
                         soundGuy.PlaySad();
 
                         IsMouseVisible = true;
-                        if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                             retry.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -601,7 +601,7 @@ namespace WithFarseer
                             gameStart = false;
                             counter = 0;
                         }
-                        else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                        else if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                             toStart.Contains(mousePosition))
                         {
                             soundGuy.PlayClick();
@@ -646,7 +646,7 @@ namespace WithFarseer
                         IsMouseVisible = true;
                         if (level.levelNumber < LevelMenu.LevelSelection.Count)
                         {
-                            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                            if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                                        toStart.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
@@ -659,7 +659,7 @@ namespace WithFarseer
                                     world.RemoveBody(body);
                                 }
                             }
-                            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                            else if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                                 next.Contains(mousePosition))
                             {
                                 try
@@ -719,7 +719,7 @@ namespace WithFarseer
                         }
                         else
                         {
-                            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Pressed) &&
+                            if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
                                         happyEnding.Contains(mousePosition))
                             {
                                 soundGuy.PlayClick();
@@ -746,7 +746,7 @@ namespace WithFarseer
             // Render the game to the screen
             GraphicsDevice.Clear(Color.CornflowerBlue);
 
-            mouseState = XnaForm.Mouse.GetState();
+            mouseState = Input.Mouse.GetState();
             mousePosition = new Point(mouseState.X, mouseState.Y);
 
             Vector2 camera;
@@ -1050,7 +1050,7 @@ namespace WithFarseer
             start.Draw(canvas, gameTime, false, false, false);
             canvas.DrawWithScale(canvas.credits, new Vector2((int)tempCameraPos.X + 200, (int)tempCameraPos.Y + 75), 0.001f, 1.0f);
 
-            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 back.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + back.X - 10, tempCameraPos.Y + back.Y + back.Height), 0.0f, .4f);
@@ -1072,17 +1072,17 @@ namespace WithFarseer
 
             canvas.DrawWithScale(canvas.pause, new Vector2((int)tempCameraPos.X + 200, (int)tempCameraPos.Y + 75), 0.001f, 1.0f);
 
-            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 optionsPause.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + optionsPause.X, tempCameraPos.Y + optionsPause.Y + resume.Height), 0.0f, .5f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 resume.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + resume.X, tempCameraPos.Y + resume.Y + resume.Height), 0.0f,.5f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 optionsQuit.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + optionsQuit.X, tempCameraPos.Y + optionsQuit.Y + optionsQuit.Height), 0.0f, .5f);
@@ -1113,7 +1113,7 @@ namespace WithFarseer
 
             }
 
-            mousePosition = new Point(XnaForm.Mouse.GetState().X, XnaForm.Mouse.GetState().Y);
+            mousePosition = new Point(Input.Mouse.GetState().X, Input.Mouse.GetState().Y);
 
             if (soundGuy.soundon)
             {
@@ -1132,27 +1132,27 @@ namespace WithFarseer
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + fullOff.X + 10, tempCameraPos.Y + fullOff.Y + fullOff.Height + 3), 0.0f, 0.2f);
             }
 
-            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 soundOn.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + soundOn.X, tempCameraPos.Y + soundOn.Y + soundOn.Height + 5), 0.0f, 0.2f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 soundOff.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + soundOff.X + 10, tempCameraPos.Y + soundOff.Y + soundOff.Height + 5), 0.0f, 0.2f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                      fullOn.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + fullOn.X, tempCameraPos.Y + fullOn.Y + fullOn.Height + 3), 0.0f, 0.2f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                      fullOff.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + fullOff.X + 10, tempCameraPos.Y + fullOff.Y + fullOff.Height + 3), 0.0f, 0.2f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 back.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + back.X - 10, tempCameraPos.Y + back.Y + back.Height), 0.0f, .4f);
@@ -1185,13 +1185,13 @@ namespace WithFarseer
                 canvas.DrawWithScale(canvas.loser_thief, new Vector2((int)tempCameraPos.X + 200, (int)tempCameraPos.Y + 75), 0.001f, 1.0f);
             }
 
-            mousePosition = new Point(XnaForm.Mouse.GetState().X, XnaForm.Mouse.GetState().Y);
-            if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            mousePosition = new Point(Input.Mouse.GetState().X, Input.Mouse.GetState().Y);
+            if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 toStart.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + toStart.X, tempCameraPos.Y + toStart.Y + toStart.Height + 5), 0.0f, .67f);
             }
-            else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+            else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                 retry.Contains(mousePosition))
             {
                 canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + retry.X, tempCameraPos.Y + retry.Y + retry.Height + 5), 0.0f, .36f);
@@ -1215,13 +1215,13 @@ namespace WithFarseer
             {
                 canvas.DrawWithScale(canvas.winMenu, new Vector2((int)tempCameraPos.X + 200, (int)tempCameraPos.Y + 75), 0.001f, 1.0f);
 
-                mousePosition = new Point(XnaForm.Mouse.GetState().X, XnaForm.Mouse.GetState().Y);
-                if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+                mousePosition = new Point(Input.Mouse.GetState().X, Input.Mouse.GetState().Y);
+                if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                            next.Contains(mousePosition))
                 {
                     canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + next.X, tempCameraPos.Y + next.Y + next.Height + 5), 0.0f, .74f);
                 }
-                else if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+                else if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                          toStart.Contains(mousePosition))
                 {
                     canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + toStart.X, tempCameraPos.Y + toStart.Y + toStart.Height + 5), 0.0f, .67f);
@@ -1231,8 +1231,8 @@ namespace WithFarseer
             {
                 canvas.DrawWithScale(canvas.winner_final, new Vector2((int)tempCameraPos.X + 200, (int)tempCameraPos.Y + 75), 0.001f, 1.0f);
 
-                mousePosition = new Point(XnaForm.Mouse.GetState().X, XnaForm.Mouse.GetState().Y);
-                if (mouseState.LeftButton.Equals(XnaForm.ButtonState.Released) &&
+                mousePosition = new Point(Input.Mouse.GetState().X, Input.Mouse.GetState().Y);
+                if (mouseState.LeftButton.Equals(Input.ButtonState.Released) &&
                         happyEnding.Contains(mousePosition))
                 {
                     canvas.DrawWithScale(canvas.underline, new Vector2(tempCameraPos.X + happyEnding.X, tempCameraPos.Y + happyEnding.Y + happyEnding.Height + 5), 0.0f, .67f);
