@@ -276,13 +276,13 @@ namespace WithFarseer.Tests
             Assert.NotEqual(Vector2.Zero, second.Velocity);
             player.Position = occupied;
             first.currentState = Cop.State.Chasing;
-            first.target1 = player;
+            first.wantedPlayer = player;
             first.Position = occupied + new Vector2(200, 0);
             second.Velocity = Vector2.Zero;
             level.copController.Update(Frame, level.thieves);
             Assert.NotEqual(Vector2.Zero, second.Velocity);
             // Chasing a thief while the player hides nearby, the cop follows the thief.
-            first.target1 = null;
+            first.wantedPlayer = null;
             first.target = level.thieves[0];
             first.target.Position = first.Position + new Vector2(200, 0);
             level.copController.Update(Frame, level.thieves);
@@ -342,7 +342,7 @@ namespace WithFarseer.Tests
             level.player.Position = cop.Position + new Vector2(250, 0);
             level.player.threatToFull();
             game.Frames(240);
-            Assert.Equal(level.player, cop.target1);
+            Assert.Equal(level.player, cop.wantedPlayer);
             Assert.Equal("GameOver", game.State);
             Assert.True(game.Engine.cop_loss);
         }

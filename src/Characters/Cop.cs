@@ -24,7 +24,7 @@ namespace WithFarseer.Characters
         [XmlIgnore]
         public Thief target;
         [XmlIgnore]
-        public Player target1;
+        public Player wantedPlayer;
 
         // Timing and speech variables, drawn by GameEngine. The Miranda rights are read one frame at a time while escorting.
         [XmlIgnore]

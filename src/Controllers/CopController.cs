@@ -134,13 +134,13 @@ namespace WithFarseer.Controllers
                     float gY = Math.Abs(cop.Position.Y + 30 - level.player.Position.Y);
                     double distance = Math.Sqrt((gX * gX) + (gY * gY));
                     if (pathfinder.getOccupied((int)level.player.Position.X, (int)level.player.Position.Y)
-                        && distance < SIGHTRANGE && cop.currentState == Cop.State.Chasing && cop.target1 != null)
+                        && distance < SIGHTRANGE && cop.currentState == Cop.State.Chasing && cop.wantedPlayer != null)
                     {
 
-                        int xGridfollow = Math.Abs((int)cop.target1.Position.X - (int)cop.Position.X) < 8 ? 0 :
-                                ((int)cop.target1.Position.X - (int)cop.Position.X) < 0 ? -1 : 1;
-                        int yGridfollow = Math.Abs((int)cop.target1.Position.Y - (int)cop.Position.Y) < 8 ? 0 :
-                                ((int)cop.target1.Position.Y - (int)cop.Position.Y) < 0 ? -1 : 1;
+                        int xGridfollow = Math.Abs((int)cop.wantedPlayer.Position.X - (int)cop.Position.X) < 8 ? 0 :
+                                ((int)cop.wantedPlayer.Position.X - (int)cop.Position.X) < 0 ? -1 : 1;
+                        int yGridfollow = Math.Abs((int)cop.wantedPlayer.Position.Y - (int)cop.Position.Y) < 8 ? 0 :
+                                ((int)cop.wantedPlayer.Position.Y - (int)cop.Position.Y) < 0 ? -1 : 1;
                         cop.Velocity = new Vector2(xGridfollow * COP_SPEED_X, yGridfollow * COP_SPEED_Y);
                         cop.Update(gameTime, cop.Velocity);
                         continue;
@@ -161,7 +161,7 @@ namespace WithFarseer.Controllers
                         }
                     }
                 }
-                if (level.player != null && cop.target1 == null && cop.target == null)
+                if (level.player != null && cop.wantedPlayer == null && cop.target == null)
                 {
                     if (distance > 69 && distance < SIGHTRANGE && level.player.escort == null)
                     {
@@ -170,7 +170,7 @@ namespace WithFarseer.Controllers
                         if (level.player.threat_level == level.player.FULL_THREAT)
                         {
                             level.player.escort = cop;
-                            cop.target1 = level.player;
+                            cop.wantedPlayer = level.player;
                         }
                     }
                 }
@@ -207,12 +207,12 @@ namespace WithFarseer.Controllers
                             }
                             
                         }
-                        else if(cop.target1 != null)
+                        else if(cop.wantedPlayer != null)
                         {
-                            float x = Math.Abs(cop.Position.X - cop.target1.Position.X);
-                            float y = Math.Abs(cop.Position.Y - cop.target1.Position.Y);
-                            double distancet = Math.Sqrt((Math.Abs(cop.Position.X - cop.target1.Position.X) * Math.Abs(cop.Position.X - cop.target1.Position.X)) +
-                                                         (Math.Abs(cop.Position.Y - cop.target1.Position.Y) * Math.Abs(cop.Position.Y - cop.target1.Position.Y)));
+                            float x = Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X);
+                            float y = Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y);
+                            double distancet = Math.Sqrt((Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X) * Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X)) +
+                                                         (Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y) * Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y)));
 
                             if (distancet < SIGHTRANGE)
                             {
@@ -288,29 +288,29 @@ namespace WithFarseer.Controllers
                         break;
 
                     case Cop.State.Battling:
-                        if (level.player.threat_level == level.player.FULL_THREAT && cop.target1 != null)
+                        if (level.player.threat_level == level.player.FULL_THREAT && cop.wantedPlayer != null)
                         {
                             level.player.resetThreatDelay();
                         }
-                        else if(level.player.threat_level < level.player.FULL_THREAT && cop.target1 != null)
+                        else if(level.player.threat_level < level.player.FULL_THREAT && cop.wantedPlayer != null)
                         {
                             level.player.escort = null;
-                            cop.target1 = null;
+                            cop.wantedPlayer = null;
                             cop.speaking1 = false;
                             cop.currentState = Cop.State.Patrolling;
                             break;
                         }
                         
-                        float gx = Math.Abs(cop.Position.X - cop.target1.Position.X);
-                        float gy = Math.Abs(cop.Position.Y - cop.target1.Position.Y);
+                        float gx = Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X);
+                        float gy = Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y);
                         double distanceg = Math.Sqrt((gx * gx)+(gy*gy));
                         if (distanceg <= 200 )
                         {
                             cop.currenttime = 0;
-                            int xGridfollow = Math.Abs((int)cop.target1.Position.X - (int)cop.Position.X) < 8 ? 0 :
-                                      ((int)cop.target1.Position.X - (int)cop.Position.X) < 0 ? -1 : 1;
-                            int yGridfollow = Math.Abs((int)cop.target1.Position.Y - (int)cop.Position.Y) < 8 ? 0 :
-                                    ((int)cop.target1.Position.Y - (int)cop.Position.Y) < 0 ? -1 : 1;
+                            int xGridfollow = Math.Abs((int)cop.wantedPlayer.Position.X - (int)cop.Position.X) < 8 ? 0 :
+                                      ((int)cop.wantedPlayer.Position.X - (int)cop.Position.X) < 0 ? -1 : 1;
+                            int yGridfollow = Math.Abs((int)cop.wantedPlayer.Position.Y - (int)cop.Position.Y) < 8 ? 0 :
+                                    ((int)cop.wantedPlayer.Position.Y - (int)cop.Position.Y) < 0 ? -1 : 1;
                             cop.Velocity = new Vector2(xGridfollow * COP_SPEED_X, yGridfollow * COP_SPEED_Y);
                             cop.Update(gameTime, cop.Velocity);
                         }
@@ -321,18 +321,18 @@ namespace WithFarseer.Controllers
                         
                         break;
                     case Cop.State.Chasing:
-                        if (level.player.threat_level == level.player.FULL_THREAT && cop.target1 != null)
+                        if (level.player.threat_level == level.player.FULL_THREAT && cop.wantedPlayer != null)
                         {
                             level.player.resetThreatDelay();
                         }
-                        else if (level.player.threat_level < level.player.FULL_THREAT && cop.target1 != null)
+                        else if (level.player.threat_level < level.player.FULL_THREAT && cop.wantedPlayer != null)
                         {
                             level.player.escort = null;
-                            cop.target1 = null;
+                            cop.wantedPlayer = null;
                             cop.speaking1 = false;
                             cop.currentState = Cop.State.Patrolling;
                         }
-                        if (thieves.Count != 0 && cop.target != null && cop.target1 == null)
+                        if (thieves.Count != 0 && cop.target != null && cop.wantedPlayer == null)
                         {
                             cop.chaseTime += gameTime.ElapsedGameTime.Milliseconds;
                             if (cop.chaseTime > 3000)
@@ -360,15 +360,15 @@ namespace WithFarseer.Controllers
                                     cop.target = null;
                                 }
 
-                                if (cop.target1 != null)
+                                if (cop.wantedPlayer != null)
                                 {
-                                    cop.target1.escort = null;
-                                    cop.target1 = null;
+                                    cop.wantedPlayer.escort = null;
+                                    cop.wantedPlayer = null;
                                 }
                                 cop.currentState = Cop.State.Patrolling;
                             }
                         }
-                        else if (cop.target1 != null)
+                        else if (cop.wantedPlayer != null)
                         {
                             cop.chaseTime += gameTime.ElapsedGameTime.Milliseconds;
                             cop.currenttime += gameTime.ElapsedGameTime.Milliseconds;
@@ -376,8 +376,8 @@ namespace WithFarseer.Controllers
                             {
                                 cop.speaking1 = false;
                             }
-                            float x = Math.Abs(cop.Position.X - cop.target1.Position.X);
-                            float y = Math.Abs(cop.Position.Y - cop.target1.Position.Y);
+                            float x = Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X);
+                            float y = Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y);
                             double distancet = Math.Sqrt((x * x) + (y * y));
                             if (distancet < SIGHTRANGE)
                             {
@@ -424,10 +424,10 @@ namespace WithFarseer.Controllers
                                     cop.target = null;
                                 }
 
-                                if (cop.target1 != null)
+                                if (cop.wantedPlayer != null)
                                 {
-                                    cop.target1.escort = null;
-                                    cop.target1 = null;
+                                    cop.wantedPlayer.escort = null;
+                                    cop.wantedPlayer = null;
                                 }
                                 cop.currentState = Cop.State.Patrolling;
                             }
