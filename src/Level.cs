@@ -327,17 +327,17 @@ namespace WithFarseer
                 entrance.Draw(canvas);
             }
 
-            float icongZoom = 1;
+            float iconZoom = 1;
 
 
             // Store icons 
             if (player.AtKiosk)
             {
-                icongZoom = 0.15f;
-                canvas.DrawWithDepth(canvas.clock, new Vector2((canvas.cameraPosition.X + 10) / icongZoom, (canvas.cameraPosition.Y + 10) / icongZoom), .001f, icongZoom);
+                iconZoom = 0.15f;
+                canvas.DrawWithDepth(canvas.clock, new Vector2((canvas.cameraPosition.X + 10) / iconZoom, (canvas.cameraPosition.Y + 10) / iconZoom), .001f, iconZoom);
                 canvas.DrawText(GameCanvas.font, ((Math.Floor(minutes) < 10) ? ("0" + Math.Floor(minutes)) : Math.Floor(minutes).ToString()) + ":"
-                    + ((Math.Floor(seconds % 60) < 10) ? ("0" + Math.Floor(seconds % 60)) : Math.Floor(seconds % 60).ToString()), 1.5f / icongZoom, new Vector2((canvas.cameraPosition.X + 92) / icongZoom, (canvas.cameraPosition.Y + 19) / icongZoom), Color.Black);
-                shoppingList.Draw(canvas, gameTime, icongZoom, tempCameraPos, this);
+                    + ((Math.Floor(seconds % 60) < 10) ? ("0" + Math.Floor(seconds % 60)) : Math.Floor(seconds % 60).ToString()), 1.5f / iconZoom, new Vector2((canvas.cameraPosition.X + 92) / iconZoom, (canvas.cameraPosition.Y + 19) / iconZoom), Color.Black);
+                shoppingList.Draw(canvas, gameTime, iconZoom, tempCameraPos, this);
                 for (int i = 0; i < stores.Count; i++)
                 {
                     Store store = stores[i];
@@ -383,15 +383,15 @@ namespace WithFarseer
                         currentTag = grey;
                         tagColor = Color.Gray;
                     }
-                    var stockLocation = store.Position + new Vector2(store.oWidth/2f - currentTag.Width/ (2 * icongZoom), - 3 * currentTag.Height / (4 * icongZoom));
-                    canvas.DrawWithDepth(currentTag, stockLocation , 1E-13f, icongZoom);
+                    var stockLocation = store.Position + new Vector2(store.oWidth/2f - currentTag.Width/ (2 * iconZoom), - 3 * currentTag.Height / (4 * iconZoom));
+                    canvas.DrawWithDepth(currentTag, stockLocation , 1E-13f, iconZoom);
                     if (store.stock >= 10)
                     {
-                        canvas.DrawText(font, store.stock + "", 1 / icongZoom, stockLocation + new Vector2(currentTag.Width/4, 2 * currentTag.Height / 7) / icongZoom, Color.White);
+                        canvas.DrawText(font, store.stock + "", 1 / iconZoom, stockLocation + new Vector2(currentTag.Width/4, 2 * currentTag.Height / 7) / iconZoom, Color.White);
                     }
                     else
                     {
-                        canvas.DrawText(font, store.stock + "", 1 / icongZoom, stockLocation + new Vector2(4 * currentTag.Width / 10, 2 * currentTag.Height / 7) / icongZoom, Color.White);
+                        canvas.DrawText(font, store.stock + "", 1 / iconZoom, stockLocation + new Vector2(4 * currentTag.Width / 10, 2 * currentTag.Height / 7) / iconZoom, Color.White);
                     }
                     
                 }
@@ -488,13 +488,13 @@ namespace WithFarseer
                 {
                     if (AnnouncementTime > 675)
                     {
-                        Announcement(tempCameraPos, canvas, AnnouncementText, font, .75f, icongZoom, Color.Red, true);
+                        Announcement(tempCameraPos, canvas, AnnouncementText, font, .75f, iconZoom, Color.Red, true);
                     }
-                    else Announcement(tempCameraPos, canvas, AnnouncementText, font, .75f, icongZoom, Color.Black, false);
+                    else Announcement(tempCameraPos, canvas, AnnouncementText, font, .75f, iconZoom, Color.Black, false);
 
                     AnnouncementTime--;
                 }
-                else StockAnnouncement(tempCameraPos, canvas, OutOfStockItems, lowStockItems, lowStockStores, font, .75f, icongZoom);
+                else StockAnnouncement(tempCameraPos, canvas, OutOfStockItems, lowStockItems, lowStockStores, font, .75f, iconZoom);
             }
         }
 
