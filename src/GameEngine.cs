@@ -62,7 +62,7 @@ namespace WithFarseer
         public bool stock_loss = false; //Trigger for win-state: Too many thieves (stock-out)
         public bool cop_loss = false; //Trigger for win-state: Too many cops
         private bool leaveAnim = false; //Trigger for an animation that takes place on successful completion of the level
-        private int counter2 = 0;
+        private int leaveAnimCounter = 0;
 
         public string highscoreFile;
 
@@ -445,19 +445,19 @@ namespace WithFarseer
                                 }
                                 else
                                 {
-                                    if (leaveAnim && counter2 < 75)
+                                    if (leaveAnim && leaveAnimCounter < 75)
                                     {
                                         world.Step((float)gameTime.ElapsedGameTime.TotalSeconds);
                                         level.Update(gameTime, new Vector2(0f, 2f));
-                                        counter2++;
+                                        leaveAnimCounter++;
                                     }
-                                    else if (leaveAnim && counter2 >= 75)
+                                    else if (leaveAnim && leaveAnimCounter >= 75)
                                     {
                                         begin = 0;
                                         currentGameState = GameState.Winner;
                                         drop = 0;
                                         leaveAnim = false;
-                                        counter2 = 0;
+                                        leaveAnimCounter = 0;
                                     }
                                     else
                                     {
