@@ -36,10 +36,10 @@ namespace WithFarseer
             body.BodyType = BodyType.Static;
 
             Fixture fixture;
-            float heigh, width;
-            heigh = ConvertUnits.ToSimUnits(COFFEE_HEIGHT/2);
+            float height, width;
+            height = ConvertUnits.ToSimUnits(COFFEE_HEIGHT/2);
             width = ConvertUnits.ToSimUnits(COFFEE_WIDTH/2);
-            Vertices verts = PolygonTools.CreateRectangle(width, heigh, new Vector2(0, 0), 0f);
+            Vertices verts = PolygonTools.CreateRectangle(width, height, new Vector2(0, 0), 0f);
             PolygonShape shape = new PolygonShape(verts, 1);
             fixture = body.CreateFixture(shape, null);
 
