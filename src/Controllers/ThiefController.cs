@@ -48,11 +48,11 @@ namespace WithFarseer.Controllers
             }
             thief.PathPointer = 0;
             
-            int n = (int)(entrance.Position.X + Entrance.EntranceTexture.Bounds.Width / 2) / 90;
-            int m = (int)(entrance.Position.Y - 60) / 90;
+            int exitX = (int)(entrance.Position.X + Entrance.EntranceTexture.Bounds.Width / 2) / 90;
+            int exitY = (int)(entrance.Position.Y - 60) / 90;
 
-            thief.Path = pathfinder.FindPath(new Point((int)(thief.Position.X / 90), (int)(thief.Position.Y / 90)), new Point(n, m));
-            thief.goalCell = new Vector2(n, m);
+            thief.Path = pathfinder.FindPath(new Point((int)(thief.Position.X / 90), (int)(thief.Position.Y / 90)), new Point(exitX, exitY));
+            thief.goalCell = new Vector2(exitX, exitY);
             thief.currentState = Thief.State.Leaving;
             thief.currenttime = 0;
             thief.walkdelay = 0.1f;
