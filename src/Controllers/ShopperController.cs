@@ -161,13 +161,13 @@ namespace WithFarseer.Controllers
                     }
                     else
                     {
-                        int middleOfDoor2 = stores[shopper.lastStore].Entrance.X + stores[shopper.lastStore].Entrance.Width / 2;
-                        int doorDepth2 = stores[shopper.lastStore].Entrance.Y;
-                        float xDisplacement2 = middleOfDoor2 - shopper.Position.X;
-                        float yDisplacement2 = doorDepth2 - shopper.Position.Y;
-                        int xDirection2 = Math.Abs(xDisplacement2) < 5 ? 0 : xDisplacement2 > 0 ? 1 : -1;
-                        int yDirection2 = Math.Abs(yDisplacement2) < 5 ? 0 : yDisplacement2 > 0 ? 1 : -1;
-                        shopper.Velocity = new Vector2(xDirection2 * shopper.speed, yDirection2 * shopper.speed);
+                        int middleOfDoor = stores[shopper.lastStore].Entrance.X + stores[shopper.lastStore].Entrance.Width / 2;
+                        int doorDepth = stores[shopper.lastStore].Entrance.Y;
+                        float xDisplacement = middleOfDoor - shopper.Position.X;
+                        float yDisplacement = doorDepth - shopper.Position.Y;
+                        int xDirection = Math.Abs(xDisplacement) < 5 ? 0 : xDisplacement > 0 ? 1 : -1;
+                        int yDirection = Math.Abs(yDisplacement) < 5 ? 0 : yDisplacement > 0 ? 1 : -1;
+                        shopper.Velocity = new Vector2(xDirection * shopper.speed, yDirection * shopper.speed);
 
                         shopper.Update(gametime, shopper.Velocity);
                     }
