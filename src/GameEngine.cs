@@ -1268,8 +1268,8 @@ namespace WithFarseer
                     {
                         shopper.objFixture.IgnoreCollisionWith(player.objFixture);
 
-                        shopper.storeWith.Add((Character)player);
-                        player.storeWith.Add((Character)shopper);
+                        shopper.storeWith.Add(player);
+                        player.storeWith.Add(shopper);
                     }
                 }
                 else if (bodyB.UserData is Shopper)
@@ -1281,8 +1281,8 @@ namespace WithFarseer
                         shopper.objFixture.IgnoreCollisionWith(shopper2.objFixture);
 
                         //Logic for characters who just walk around
-                        shopper.storeWith.Add((Character)shopper2);
-                        shopper2.storeWith.Add((Character)shopper);
+                        shopper.storeWith.Add(shopper2);
+                        shopper2.storeWith.Add(shopper);
                     }
                 }
             }
@@ -1298,8 +1298,8 @@ namespace WithFarseer
                     {
                         shopper.objFixture.IgnoreCollisionWith(player.objFixture);
 
-                        shopper.storeWith.Add((Character)player);
-                        player.storeWith.Add((Character)shopper);
+                        shopper.storeWith.Add(player);
+                        player.storeWith.Add(shopper);
                     }
                 }
             }
@@ -1524,7 +1524,7 @@ namespace WithFarseer
                             int exitX = (int)(level.entrance.Position.X + Entrance.EntranceTexture.Bounds.Width / 2) / 90;
                             int exitY = (int)(level.entrance.Position.Y + 20) / 90;
                             cop.target.Path = level.pathfinder.FindPath(new Microsoft.Xna.Framework.Point((int)((cop.target.Position.X - 20) / 90), (int)((cop.target.Position.Y + 30) / 90)), new Point(exitX, exitY));
-                            cop.target.goalCell = new Vector2((float)exitX, (float)exitY);
+                            cop.target.goalCell = new Vector2(exitX, exitY);
 
                             //Begin escorting
                             cop.target.currentState = Thief.State.Leaving;

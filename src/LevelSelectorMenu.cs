@@ -277,7 +277,7 @@ namespace WithFarseer
                     int start = 0;
                     int add = 0;
                     string part = "";
-                    while ((float)font.MeasureString(input.Substring(0, start + add)).X * scale < bounds.X)
+                    while (font.MeasureString(input.Substring(0, start + add)).X * scale < bounds.X)
                     {
                         if (add == -1)
                         {
@@ -288,7 +288,7 @@ namespace WithFarseer
                         add = input.Substring(start).IndexOf(' ');
                         part = input.Substring(0, start + add);
                     }
-                    if (add == -1 && (float)font.MeasureString(input).X * scale < bounds.X)
+                    if (add == -1 && font.MeasureString(input).X * scale < bounds.X)
                     {
                         return input;
                     }

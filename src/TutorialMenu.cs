@@ -123,7 +123,7 @@ namespace WithFarseer
         public void Draw(GameCanvas canvas, GameTime gameTime, Vector2 tempCameraPos)
         {
             Texture2D promptSlideToDraw = PromptSlides[SlideIndex + SlideNumber - 1];
-            canvas.DrawWithDepth(promptSlideToDraw, PromptLocation, (float)1E-22);
+            canvas.DrawWithDepth(promptSlideToDraw, PromptLocation, 1E-22f);
             if (MouseOnNext)
             {
                 canvas.DrawText(GameCanvas.font, NextString, NextSize, NextButtonLocation, Color.Red, 0.0f);
