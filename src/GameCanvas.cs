@@ -307,7 +307,6 @@ namespace WithFarseer
             }
             if (playerObject.AtKiosk)
             {
-                var finalposition = new Vector2(playerObject.Position.X*0.15f - Width / 2, playerObject.Position.Y*0.15f - Height / 2);
                 cameraPosition = ((level.minimumVector + level.maximumVector) - new Vector2(Width, Height)/(0.15f))/2*0.15f;
                 cameraTransform = Matrix.CreateScale(new Vector3(0.15f, 0.15f, 0)) * Matrix.CreateTranslation(new Vector3(-cameraPosition.X, -cameraPosition.Y, 0));
             }
@@ -530,8 +529,6 @@ namespace WithFarseer
         /// </summary>
         public void drawMoneySign(Vector2 Position, float time)
         {
-            float depth = 1.0f - Math.Min(Math.Max((Position.Y + 400) / 100000f, 0.00001f), 0.99999f);
-
             this.spriteBatch.Draw(this.money_sign, Position - new Vector2(0, time*200), null, Color.White, 0f,
                              new Vector2(money_sign.Width / 2, money_sign.Height / 2), 1.5f,
                              SpriteEffects.None, 0.000001f);
@@ -542,8 +539,6 @@ namespace WithFarseer
         /// </summary>
         public void drawCoffee(Vector2 Position, float time)
         {
-            float depth = 1.0f - Math.Min(Math.Max((Position.Y + 400) / 100000f, 0.00001f), 0.99999f);
-
             this.spriteBatch.Draw(this.coffeeTex, Position - new Vector2(15,80) - new Vector2(0, time * 200), null, Color.White, 0f,
                              new Vector2(coffeeTex.Width / 2, coffeeTex.Height / 2), 1f,
                              SpriteEffects.None, 0.000001f);
@@ -655,7 +650,6 @@ namespace WithFarseer
             int x = frameNum * width;
             int y = dirNum * height;
             Rectangle cropRect = new Rectangle(x, y, width, height);
-            Vector2 newPos = Position + new Vector2(0, 30);
             //Assuming the objects are properly spaced.
             float depth = 1.0f - Math.Min(Math.Max((Position.Y + 60) / 100000f, 0.00001f), 0.99999f);
             if (onFloor)
@@ -686,9 +680,7 @@ namespace WithFarseer
                 while (font.MeasureString(input.Substring(0, length+premodifier)).X * scale < bounds.X && (premodifier != -1)) //return last word
                 {
                     length = length + premodifier + 1;  //Make sure we're using proper format.
-                    String something = input.Substring(length);
                     premodifier = input.Substring(length).IndexOf(' ');
-                    String something2 = input.Substring(0, length + premodifier);
                 }
                 if (premodifier == -1 && (font.MeasureString(input).X * scale < bounds.X))
                 {

@@ -665,9 +665,7 @@ namespace WithFarseer
             while (font.MeasureString(input.Substring(0, startpos + length)).X * scale < bounds.X && length != -1)
             {
                 startpos += length + 1;
-                string substr = input.Substring(startpos);
                 length = input.Substring(startpos).IndexOf(' ');
-                string check = input.Substring(0, startpos + length);
             }
             if (length == -1 && font.MeasureString(input).X * scale < bounds.X)
             {

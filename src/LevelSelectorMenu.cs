@@ -276,7 +276,6 @@ namespace WithFarseer
                     if (input.Length < 1) { return ""; }
                     int start = 0;
                     int add = 0;
-                    string part = "";
                     while (font.MeasureString(input.Substring(0, start + add)).X * scale < bounds.X)
                     {
                         if (add == -1)
@@ -284,9 +283,7 @@ namespace WithFarseer
                             break;
                         }
                         start += add + 1;
-                        part = input.Substring(start);
                         add = input.Substring(start).IndexOf(' ');
-                        part = input.Substring(0, start + add);
                     }
                     if (add == -1 && font.MeasureString(input).X * scale < bounds.X)
                     {

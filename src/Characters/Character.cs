@@ -463,7 +463,6 @@ namespace WithFarseer.Characters
 
             characterBody.BodyType = BodyType.Dynamic;
             float radius = ConvertUnits.ToSimUnits(24);
-            float volume = ConvertUnits.ToSimUnits(9);
 
             Vertices vertices = PolygonTools.CreateCircle(radius, 25);
             vertices.Translate(new Vector2(0, ConvertUnits.ToSimUnits(42)));

@@ -182,8 +182,6 @@ namespace WithFarseer.Controllers
                         cop.speaking = false;
                         if (thieves.Count != 0 && cop.target != null)
                         {
-                            float x = Math.Abs(cop.Position.X - cop.target.Position.X);
-                            float y = Math.Abs(cop.Position.Y - cop.target.Position.Y);
                             double distancet = Math.Sqrt((Math.Abs(cop.Position.X - cop.target.Position.X) * Math.Abs(cop.Position.X - cop.target.Position.X)) +
                                                          (Math.Abs(cop.Position.Y - cop.target.Position.Y) * Math.Abs(cop.Position.Y - cop.target.Position.Y)));
                             if (distancet < SIGHTRANGE && (cop.target.currentState == Thief.State.Chasing || cop.target.currentState == Thief.State.Leaving))
@@ -209,8 +207,6 @@ namespace WithFarseer.Controllers
                         }
                         else if(cop.wantedPlayer != null)
                         {
-                            float x = Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X);
-                            float y = Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y);
                             double distancet = Math.Sqrt((Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X) * Math.Abs(cop.Position.X - cop.wantedPlayer.Position.X)) +
                                                          (Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y) * Math.Abs(cop.Position.Y - cop.wantedPlayer.Position.Y)));
 
