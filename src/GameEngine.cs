@@ -542,8 +542,7 @@ namespace WithFarseer
 
                             foreach (Body b in world.BodyList)
                             {
-                                Body body = b;
-                                world.RemoveBody(body);
+                                world.RemoveBody(b);
                             }
                             IsMouseVisible = true;
                         }
@@ -579,9 +578,7 @@ namespace WithFarseer
                             start.init = true;
                             foreach (Body b in world.BodyList)
                             {
-                                Body body = b;
-
-                                world.RemoveBody(body);
+                                world.RemoveBody(b);
                             }
                             if (male)
                             {
@@ -609,9 +606,7 @@ namespace WithFarseer
                             start.init = true;
                             foreach (Body b in world.BodyList)
                             {
-                                Body body = b;
-
-                                world.RemoveBody(body);
+                                world.RemoveBody(b);
                             }
                         }
 
@@ -654,9 +649,7 @@ namespace WithFarseer
                                 start.init = true;
                                 foreach (Body b in world.BodyList)
                                 {
-                                    Body body = b;
-
-                                    world.RemoveBody(body);
+                                    world.RemoveBody(b);
                                 }
                             }
                             else if (mouseState.LeftButton.Equals(Input.ButtonState.Pressed) &&
@@ -674,9 +667,7 @@ namespace WithFarseer
                                     start.init = true;
                                     foreach (Body b in world.BodyList)
                                     {
-                                        Body body = b;
-
-                                        world.RemoveBody(body);
+                                        world.RemoveBody(b);
                                     }
 
                                     if (toOpen <= 3)
@@ -709,9 +700,7 @@ namespace WithFarseer
                                     start.init = true;
                                     foreach (Body b in world.BodyList)
                                     {
-                                        Body body = b;
-
-                                        world.RemoveBody(body);
+                                        world.RemoveBody(b);
                                     }
                                     IsMouseVisible = true;
                                 }
@@ -727,9 +716,7 @@ namespace WithFarseer
                                 start.init = true;
                                 foreach (Body b in world.BodyList)
                                 {
-                                    Body body = b;
-
-                                    world.RemoveBody(body);
+                                    world.RemoveBody(b);
                                 }
                             }
                         }
@@ -818,10 +805,9 @@ namespace WithFarseer
                             alanRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.alanRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.alanRect);
                                 start.Draw(canvas, gameTime, true, false, true);
 
                             }
@@ -829,50 +815,45 @@ namespace WithFarseer
                                 levelSelectorRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.levelSelectorRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.levelSelectorRect);
                                 start.Draw(canvas, gameTime, false, false, true);
                             }
                             else if (mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Released &&
                                 optionsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.optionsRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.optionsRect);
                                 start.Draw(canvas, gameTime, false, false, true);
                             }
                             else if (mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Released &&
                                 creditsRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.creditsRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.creditsRect);
                                 start.Draw(canvas, gameTime, false, false, true);
                             }
                             else if (mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Released &&
                                 annieRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.annieRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.annieRect);
                                 start.Draw(canvas, gameTime, false, true, true);
                             }
                             else if (mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Released &&
                                 exitRect.Contains(mousePosition))
                             {
                                 Microsoft.Xna.Framework.Color[] color = new Microsoft.Xna.Framework.Color[1];
-                                Texture2D temp = hoverTexture;
                                 color[0] = Microsoft.Xna.Framework.Color.White * .5f;
-                                temp.SetData<Microsoft.Xna.Framework.Color>(color);
-                                canvas.DrawRectangle(temp, this.exitRect);
+                                hoverTexture.SetData<Microsoft.Xna.Framework.Color>(color);
+                                canvas.DrawRectangle(hoverTexture, this.exitRect);
                                 start.Draw(canvas, gameTime, false, false, true);
                             }
                             else

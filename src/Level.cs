@@ -428,10 +428,8 @@ namespace WithFarseer
             List<string> lowStockItems = new List<string>(); //<-- second level of notification, only show when three items are left in stock...
             Dictionary<string, Store> lowStockStores = new Dictionary<string, Store>();
 
-            foreach (var i in stores)
+            foreach (Store store in stores)
             {
-                Store store = i;
-
                 if (!player.AtKiosk)
                 {
                     store.Draw(canvas, gameTime);

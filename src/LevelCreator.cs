@@ -163,8 +163,7 @@ namespace WithFarseer
 
             foreach (Store store in data.stores)
             {
-                Store m = store;
-                Store newStore = new Store(m.storeItem, m.Position, m.StoreType, m.stock, m.ItemColor);
+                Store newStore = new Store(store.storeItem, store.Position, store.StoreType, store.stock, store.ItemColor);
                 level.stores.Add(newStore);
                 level.olist.Add(newStore);
             }
@@ -232,8 +231,7 @@ namespace WithFarseer
             List<string> stockContent = new List<string>();
             foreach (Store store in level.stores)
             {
-                Store m = store;
-                stockContent.Add(m.storeItem);
+                stockContent.Add(store.storeItem);
             }
             level.shoppingList = new ShoppingList();
             level.shoppingList.SetShoppingList(stockContent);

@@ -113,8 +113,7 @@ namespace WithFarseer.Controllers
                                     c.CurrentState = Character.State.Watching;
                                 }
 
-                                var vertical = false;
-                                vertical = Math.Abs((int)c.Position.X - (int)cop.Position.X) < 100;
+                                var vertical = Math.Abs((int)c.Position.X - (int)cop.Position.X) < 100;
                                 if (vertical)
                                 {
                                     c.DirNum = (c.Position.Y - cop.Position.Y) > 0 ? 1 : 2;
