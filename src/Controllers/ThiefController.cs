@@ -262,7 +262,7 @@ namespace WithFarseer.Controllers
                                     if (distance < SIGHTRANGE)
                                     {
                                         
-                                        if (thief.currenttime > 1000 || thief.PathPointer >= thief.Path.Count)
+                                        if (thief.currenttime > INTERVAL || thief.PathPointer >= thief.Path.Count)
                                         {
                                             thief.currenttime = 0;
                                             thief.PathPointer = 0;
