@@ -149,7 +149,7 @@ namespace WithFarseer
         }
 
         /// <summary>
-        /// Creates a new GameCanvas manager to be used in the specified Microsoft.Xna.Xna.Framework.Game.
+        /// Creates a new GameCanvas manager to be used in the specified Microsoft.Xna.Framework.Game.
         /// Automatically enables fullscreen mode.
         /// </summary>
         /// <param name="game">The game using this canvas.</param>
