@@ -167,8 +167,8 @@ namespace WithFarseer
         /// <param name="level">a reference to the associated level instance</param>
         public void DrawList(GameCanvas canvas, Level level)
         {
-            Vector2 temp = listPosition - new Vector2(shoppingListTexture.Width*0.4f, shoppingListTexture.Height*0.31f);
-            Vector2 temp2 = temp + new Vector2(30, 0);
+            Vector2 boxPosition = listPosition - new Vector2(shoppingListTexture.Width*0.4f, shoppingListTexture.Height*0.31f);
+            Vector2 itemPosition = boxPosition + new Vector2(30, 0);
             Color itemColor;
             foreach (String item in itemsToGet)
             {
@@ -207,36 +207,36 @@ namespace WithFarseer
                         }
                     }
                 }
-                    canvas.DrawWithDepth(emptyCheckBox, temp, 0);
+                    canvas.DrawWithDepth(emptyCheckBox, boxPosition, 0);
                     if (itemsObtained.Count > 0 && lastItemObtained == null)
                     {
                         if (linger < 4000 && ((itemsObtained.Count == 0) ? itemsObtained[0] : itemsObtained[itemsObtained.Count - 1]) ==  item)
                         {
-                            canvas.DrawText(font, item, .65f, temp2, activateColor ? itemColor : Color.Transparent);
+                            canvas.DrawText(font, item, .65f, itemPosition, activateColor ? itemColor : Color.Transparent);
                         }
                         else
                         {
-                            canvas.DrawText(font, item, .65f, temp2, itemColor);
+                            canvas.DrawText(font, item, .65f, itemPosition, itemColor);
                         }
                     }
                     else
                     {
                         if (linger < 4000 && lastItemObtained != null && lastItemObtained == item)
                         {
-                            canvas.DrawText(font, item, .65f, temp2, activateColor ? itemColor : Color.Transparent);
+                            canvas.DrawText(font, item, .65f, itemPosition, activateColor ? itemColor : Color.Transparent);
                         }
                         else
                         {
-                            canvas.DrawText(font, item, .65f, temp2, itemColor);
+                            canvas.DrawText(font, item, .65f, itemPosition, itemColor);
                         }
                     }
 
                     if (itemsObtained.Contains(item))
                     {
-                        canvas.DrawWithDepth(checkedCheckBox, temp, 0);
+                        canvas.DrawWithDepth(checkedCheckBox, boxPosition, 0);
                     }
-                temp += new Vector2(0, shoppingListTexture.Height * 0.09f);
-                temp2 += new Vector2(0, shoppingListTexture.Height * 0.09f);
+                boxPosition += new Vector2(0, shoppingListTexture.Height * 0.09f);
+                itemPosition += new Vector2(0, shoppingListTexture.Height * 0.09f);
             }
         }
 
@@ -250,8 +250,8 @@ namespace WithFarseer
         public void DrawList(GameCanvas canvas, Vector2 pos, float zoom, Level level)
         {
 
-            Vector2 temp = pos + new Vector2(shoppingListTexture.Width * 0.05f, shoppingListTexture.Height * 0.12f) / zoom;
-            Vector2 temp2 = temp + new Vector2(175, 0);
+            Vector2 boxPosition = pos + new Vector2(shoppingListTexture.Width * 0.05f, shoppingListTexture.Height * 0.12f) / zoom;
+            Vector2 itemPosition = boxPosition + new Vector2(175, 0);
             Color itemColor;
             int amount ;
             Color storeColor;
@@ -307,20 +307,20 @@ namespace WithFarseer
                     }
                 }
                 
-                canvas.DrawObject(emptyCheckBox, temp - new Vector2(100, 0), new Vector2(1/zoom, 1/zoom), Color.White);
-                                    canvas.DrawText(font, item, .7f / zoom, temp2 - new Vector2(100,0), itemColor);
-                                    Vector2 temp3 = temp2 + new Vector2(shoppingListTexture.Width*2+150, 0);
+                canvas.DrawObject(emptyCheckBox, boxPosition - new Vector2(100, 0), new Vector2(1/zoom, 1/zoom), Color.White);
+                                    canvas.DrawText(font, item, .7f / zoom, itemPosition - new Vector2(100,0), itemColor);
+                                    Vector2 amountPosition = itemPosition + new Vector2(shoppingListTexture.Width*2+150, 0);
                                     if(amount < 10){
-                                        temp3 +=  new Vector2(80, 0);
+                                        amountPosition +=  new Vector2(80, 0);
                                     }
-                canvas.DrawText(font, ""+amount, .7f/zoom, temp3, storeColor);
+                canvas.DrawText(font, ""+amount, .7f/zoom, amountPosition, storeColor);
 
                 if (itemsObtained.Contains(item))
                 {
-                    canvas.DrawObject(checkedCheckBox, temp - new Vector2(100, 0), new Vector2(1/zoom, 1/zoom), Color.White);
+                    canvas.DrawObject(checkedCheckBox, boxPosition - new Vector2(100, 0), new Vector2(1/zoom, 1/zoom), Color.White);
                 }
-                temp += new Vector2(0, shoppingListTexture.Height * 0.09f)/zoom;
-                temp2 += new Vector2(0, shoppingListTexture.Height * 0.09f) / zoom;
+                boxPosition += new Vector2(0, shoppingListTexture.Height * 0.09f)/zoom;
+                itemPosition += new Vector2(0, shoppingListTexture.Height * 0.09f) / zoom;
             }
         }
 
@@ -369,17 +369,17 @@ namespace WithFarseer
             
             if (zoom != 1)
             {
-                Vector2 temppos = (canvas.cameraPosition + new Vector2(50, canvas.Height/2 - shoppingListTexture.Height/4)) * new Vector2(1/zoom, 1/zoom);
-                canvas.DrawObject(shoppingListTexture, temppos, new Vector2(1 / zoom  * .7f, 1 / zoom *.75f), Color.LightYellow);
+                Vector2 mapListPosition = (canvas.cameraPosition + new Vector2(50, canvas.Height/2 - shoppingListTexture.Height/4)) * new Vector2(1/zoom, 1/zoom);
+                canvas.DrawObject(shoppingListTexture, mapListPosition, new Vector2(1 / zoom  * .7f, 1 / zoom *.75f), Color.LightYellow);
 
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos , zoom, level);
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos, zoom, level);
-                DrawList(canvas, temppos, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition , zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
+                DrawList(canvas, mapListPosition, zoom, level);
             }
             else
             {
